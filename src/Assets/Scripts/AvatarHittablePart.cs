@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class AvatarHittablePart : MonoBehaviour
+{
+    public float damageMultiplier = 1;
+}

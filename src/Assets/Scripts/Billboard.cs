@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class Billboard : MonoBehaviour
+{
+    public Camera mainCamera;
+
+    void Start()
+    {
+        mainCamera = Camera.main;
+        if (!mainCamera)
+        {
+            mainCamera = TPSGameController.thePlayer.mainCamera;
+        }
+
+        if (!mainCamera)
+        {
+            Debug.Log("MainCamera not found");
+            Destroy(gameObject);
+        }
+    }
+
+    void Update()
+    {
+        transform.rotation = mainCamera.transform.rotation;
+    }
+}

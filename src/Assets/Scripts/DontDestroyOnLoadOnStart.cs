@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DontDestroyOnLoadOnStart : MonoBehaviour
+{
+    private void Start()
+    {
+        transform.parent = null;
+
+        DontDestroyOnLoad(gameObject);
+    }
+}

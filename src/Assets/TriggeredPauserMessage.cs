@@ -1,0 +1,64 @@
+using UnityEngine;
+
+public class TriggeredPauserMessage : MonoBehaviour
+{
+    public bool willShowAMessage = true;
+    public string messageTextKey = "default_key";
+    public string pcMessageTextKey = "def_pc_key";
+    public bool isDifferentMsgOnPc;
+    public bool willPauseTheScreen;
+    public Sprite imageSprite;
+    public bool willDestroyAfterTrigger = true;
+
+    public bool isTriggeredByPlayer = true;
+    public bool isTriggeredByOtherObjects;
+    public string expectedObjectName = "xyzdf";
+    public bool willDestroyTriggeringObjects;
+
+    // Use this for initialization
+    void Start()
+    {
+    }
+
+    void OnTriggerEnter(Collider other)
+    {
+        if (isTriggeredByPlayer && other.gameObject == TPSGameController.thePlayer.gameObject)
+        {
+            DoTrigger();
+        } else if (isTriggeredByOtherObjects && other.gameObject.name.Equals(expectedObjectName))
+        {
+            if (willDestroyTriggeringObjects)
+            {
+                Destroy(other.gameObject);
+            }
+            DoTrigger();
+        }
+    }
+
+    void DoTrigger()
+    {
+        if (willShowAMessage)
+        {
+            string sendr = messageTextKey;
+            if (isDifferentMsgOnPc && StartupManager.isPC)
+                sendr = pcMessageTextKey;
+            if (willPauseTheScreen)
+            {
+                TPSGameController.thePlayer.ShowPauserMessage(imageSprite, sendr);
+            }
+            else
+            {
+                TPSGameController.thePlayer.ShowNotification(imageSprite, sendr);
+            }
+        }
+        Triggerer[] targs = GetComponents<Triggerer>();
+        foreach (Triggerer targ in targs)
+        {
+            targ.Perform();
+        }
+        if (willDestroyAfterTrigger)
+        {
+            Destroy(gameObject);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace AdColony
+{
+	public enum AdsIAPEngagementType
+	{
+		AdColonyIAPEngagementEndCard,
+		AdColonyIAPEngagementOverlay
+	}
+}
