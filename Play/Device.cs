@@ -1,0 +1,152 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+// What the engine and the device do around the game: set-up, the frame loop, and the player's touches as typed commands.
+public static class Device
+{
+	public const float SettleSeconds = 0.25f;
+
+	public static bool HasQuit { get { return EngineHost.quitRequested; } }
+
+	public static void Setup(string dataDir)
+	{
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+		CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.InvariantCulture;
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		EngineHost.Reset ();
+		Application.platform = RuntimePlatform.Android;
+		if (dataDir != null) {
+			Application.persistentDataPath = Path.GetFullPath (dataDir);
+		}
+		Application.streamingAssetsPath = Path.Combine (AppContext.BaseDirectory, "StreamingAssets");
+		EngineHost.sceneBuilder = Scenes.Build;
+	}
+
+	public static void Start()
+	{
+		EngineHost.LoadScene ("Scenes/StartupScene");
+		EngineHost.Run (1f);
+	}
+
+	public static string Command(string line)
+	{
+		string[] parts = line.Trim ().Split (new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+		if (parts.Length == 0) {
+			return string.Empty;
+		}
+		string arg = parts.Length > 1 ? parts [1] : null;
+		string rest = parts.Length > 2 ? parts [2] : null;
+		switch (parts [0]) {
+		case "screen":
+			return Screen ();
+		case "click":
+			return arg == null ? "click what?\n" : Click (arg, rest);
+		case "wait":
+			EngineHost.Run (float.Parse (arg ?? "1", CultureInfo.InvariantCulture));
+			return string.Empty;
+		case "press":
+			KeyCode key;
+			if (Enum.TryParse (arg, out key)) {
+				Input.PressKey (key);
+			} else {
+				Input.PressButton (arg);
+			}
+			EngineHost.Run (SettleSeconds);
+			return string.Empty;
+		case "axis":
+			Input.SetAxis (arg, float.Parse (rest ?? "0", CultureInfo.InvariantCulture));
+			return string.Empty;
+		case "tap":
+			return Tap (arg);
+		case "where":
+			GameObject go = Find (arg);
+			return go ? arg + ": " + go.transform.position + "\n" : "no " + arg + " here\n";
+		case "quit":
+			EngineHost.Quit ();
+			return string.Empty;
+		}
+		return "unknown command: " + parts [0] + "\n";
+	}
+
+	static string Screen()
+	{
+		StringBuilder sb = new StringBuilder ();
+		sb.Append ("scene ").Append (EngineHost.sceneName).Append ('\n');
+		if (!Scenes.HasBuilder (EngineHost.sceneName)) {
+			sb.Append ("(this scene has no builder yet: it loads empty)\n");
+		}
+		foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text> ()) {
+			if (t.enabled && !string.IsNullOrEmpty (t.text)) {
+				sb.Append (t.name).Append (": ").Append (t.text).Append ('\n');
+			}
+		}
+		StringBuilder buttons = new StringBuilder ();
+		foreach (Selectable b in UnityEngine.Object.FindObjectsOfType<Selectable> ()) {
+			if (b.enabled) {
+				buttons.Append (buttons.Length > 0 ? ", " : "buttons: ").Append (b.name).Append (b.interactable ? "" : " (disabled)");
+			}
+		}
+		if (buttons.Length > 0) {
+			sb.Append (buttons).Append ('\n');
+		}
+		return sb.ToString ();
+	}
+
+	static string Click(string name, string arg)
+	{
+		GameObject widget = Find (name);
+		if (widget && widget.GetComponent<Toggle> ()) {
+			widget.GetComponent<Toggle> ().isOn = !widget.GetComponent<Toggle> ().isOn;
+			EngineHost.Run (SettleSeconds);
+			return string.Empty;
+		}
+		if (widget && widget.GetComponent<Slider> () && arg != null) {
+			widget.GetComponent<Slider> ().value = float.Parse (arg, CultureInfo.InvariantCulture);
+			EngineHost.Run (SettleSeconds);
+			return string.Empty;
+		}
+		foreach (MonoBehaviour mb in UnityEngine.Object.FindObjectsOfType<MonoBehaviour> ()) {
+			if (!mb.isActiveAndEnabled) {
+				continue;
+			}
+			MethodInfo m = mb.GetType ().GetMethod (name, BindingFlags.Public | BindingFlags.Instance, null, arg == null ? Type.EmptyTypes : new[] { typeof (string) }, null);
+			if (m != null) {
+				m.Invoke (mb, arg == null ? null : new object[] { arg });
+				EngineHost.Run (SettleSeconds);
+				return string.Empty;
+			}
+		}
+		return "nothing here does " + name + "\n";
+	}
+
+	static string Tap(string name)
+	{
+		GameObject go = Find (name);
+		if (!go || !Camera.main) {
+			return "no " + name + " here\n";
+		}
+		Vector3 p = Camera.main.WorldToScreenPoint (go.transform.position);
+		Input.SetTouches (new Touch { fingerId = 0, position = p, phase = TouchPhase.Began });
+		EngineHost.Frame ();
+		Input.SetTouches (new Touch { fingerId = 0, position = p, phase = TouchPhase.Ended });
+		EngineHost.Frame ();
+		Input.SetTouches ();
+		EngineHost.Run (SettleSeconds);
+		return string.Empty;
+	}
+
+	public static GameObject Find(string name)
+	{
+		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform> ()) {
+			if (t.name == name) {
+				return t.gameObject;
+			}
+		}
+		return null;
+	}
+}

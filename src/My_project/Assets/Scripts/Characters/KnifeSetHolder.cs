@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class KnifeSetHolder : MonoBehaviour
+{
+	public GameObject[] knifeModels;
+}

@@ -1,0 +1,106 @@
+// Stand-in for UnityEngine's Input (the Unity engine isn't here): reads the state the host sets for the next frame.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public struct Touch
+    {
+        public int fingerId;
+        public Vector2 position, deltaPosition;
+        public float deltaTime;
+        public int tapCount;
+        public TouchPhase phase;
+    }
+
+    public enum KeyCode
+    {
+        None, Backspace, Tab, Return, Escape, Space, Delete,
+        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        UpArrow, DownArrow, RightArrow, LeftArrow,
+        F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+        RightShift, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
+        Mouse0, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6
+    }
+
+    public static class Input
+    {
+        sealed class State<T>
+        {
+            readonly HashSet<T> held = new HashSet<T>(), down = new HashSet<T>(), up = new HashSet<T>(), pressed = new HashSet<T>();
+
+            public bool Held(T k) { return held.Contains(k); }
+            public bool Down(T k) { return down.Contains(k); }
+            public bool Up(T k) { return up.Contains(k); }
+            public bool Any { get { return held.Count > 0; } }
+            public bool AnyDown { get { return down.Count > 0; } }
+
+            public void Set(T k, bool on)
+            {
+                if (on) { if (held.Add(k)) down.Add(k); }
+                else if (held.Remove(k)) up.Add(k);
+            }
+
+            public void Press(T k) { Set(k, true); pressed.Add(k); }
+
+            public void EndFrame()
+            {
+                down.Clear();
+                up.Clear();
+                foreach (var k in pressed) if (held.Remove(k)) up.Add(k);
+                pressed.Clear();
+            }
+
+            public void Clear() { held.Clear(); down.Clear(); up.Clear(); pressed.Clear(); }
+        }
+
+        static readonly State<KeyCode> keys = new State<KeyCode>();
+        static readonly State<string> buttons = new State<string>();
+        static readonly State<int> mouse = new State<int>();
+        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        static Touch[] touchList = new Touch[0];
+
+        public static Vector3 mousePosition { get; set; }
+        public static Vector2 mouseScrollDelta { get; set; }
+        public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
+        public static int touchCount { get { return touchList.Length; } }
+        public static bool anyKey { get { return keys.Any || buttons.Any || mouse.Any; } }
+        public static bool anyKeyDown { get { return keys.AnyDown || buttons.AnyDown || mouse.AnyDown; } }
+
+        static bool IsMouse(KeyCode k) { return k >= KeyCode.Mouse0 && k <= KeyCode.Mouse6; }
+
+        public static bool GetKey(KeyCode key) { return IsMouse(key) ? mouse.Held(key - KeyCode.Mouse0) : keys.Held(key); }
+        public static bool GetKeyDown(KeyCode key) { return IsMouse(key) ? mouse.Down(key - KeyCode.Mouse0) : keys.Down(key); }
+        public static bool GetKeyUp(KeyCode key) { return IsMouse(key) ? mouse.Up(key - KeyCode.Mouse0) : keys.Up(key); }
+        public static bool GetButton(string buttonName) { return buttons.Held(buttonName); }
+        public static bool GetButtonDown(string buttonName) { return buttons.Down(buttonName); }
+        public static bool GetButtonUp(string buttonName) { return buttons.Up(buttonName); }
+        public static bool GetMouseButton(int button) { return mouse.Held(button); }
+        public static bool GetMouseButtonDown(int button) { return mouse.Down(button); }
+        public static bool GetMouseButtonUp(int button) { return mouse.Up(button); }
+        public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
+        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
+        public static Touch GetTouch(int index) { return touchList[index]; }
+
+        public static void SetKey(KeyCode key, bool down) { if (IsMouse(key)) mouse.Set(key - KeyCode.Mouse0, down); else keys.Set(key, down); }
+        public static void PressKey(KeyCode key) { if (IsMouse(key)) mouse.Press(key - KeyCode.Mouse0); else keys.Press(key); }
+        public static void SetButton(string buttonName, bool down) { buttons.Set(buttonName, down); }
+        public static void PressButton(string buttonName) { buttons.Press(buttonName); }
+        public static void SetMouseButton(int button, bool down) { mouse.Set(button, down); }
+        public static void PressMouseButton(int button) { mouse.Press(button); }
+        public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
+        public static void SetTouches(params Touch[] touches) { touchList = touches ?? new Touch[0]; }
+
+        internal static void EndFrame() { keys.EndFrame(); buttons.EndFrame(); mouse.EndFrame(); }
+
+        internal static void Clear()
+        {
+            keys.Clear(); buttons.Clear(); mouse.Clear(); axes.Clear();
+            touchList = new Touch[0];
+            mousePosition = default(Vector3);
+            mouseScrollDelta = default(Vector2);
+        }
+    }
+}

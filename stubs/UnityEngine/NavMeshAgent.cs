@@ -1,0 +1,58 @@
+// Stand-in for UnityEngine.AI's NavMeshAgent (the Unity engine isn't here): written from the game's calls; it walks a straight line to its destination.
+namespace UnityEngine.AI
+{
+    public class NavMeshAgent : Behaviour
+    {
+        Vector3 target;
+        bool hasTarget;
+
+        public float speed { get; set; } = 3.5f;
+        public float acceleration { get; set; } = 8f;
+        public float angularSpeed { get; set; } = 120f;
+        public float stoppingDistance { get; set; }
+        public bool isStopped { get; set; }
+        public bool updateRotation { get; set; } = true;
+        public bool updatePosition { get; set; } = true;
+        public Vector3 velocity { get; set; }
+        public bool hasPath => hasTarget;
+        public bool pathPending => false;
+        public bool isOnNavMesh => isActiveAndEnabled;
+        public Vector3 destination { get => hasTarget ? target : transform.position; set => SetDestination(value); }
+        public float remainingDistance => hasTarget ? Vector3.Distance(transform.position, target) : 0f;
+        public Vector3 nextPosition { get => transform.position; set => transform.position = value; }
+
+        public bool SetDestination(Vector3 target)
+        {
+            if (!isActiveAndEnabled) return false;
+            this.target = target;
+            hasTarget = true;
+            return true;
+        }
+
+        public bool Warp(Vector3 newPosition)
+        {
+            transform.position = newPosition;
+            ResetPath();
+            return true;
+        }
+
+        public void ResetPath()
+        {
+            hasTarget = false;
+            velocity = Vector3.zero;
+        }
+
+        internal override void EngineUpdate(float dt)
+        {
+            Vector3 to = target - transform.position;
+            float left = to.magnitude - stoppingDistance;
+            if (!hasTarget || isStopped || left <= 1e-3f) { velocity = Vector3.zero; return; }
+            Vector3 dir = to.normalized;
+            velocity = dir * speed;
+            if (updatePosition) transform.position += dir * Mathf.Min(speed * dt, left);
+            Vector3 flat = new Vector3(dir.x, 0f, dir.z);
+            if (updateRotation && flat.sqrMagnitude > 1e-6f)
+                transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(flat), angularSpeed * dt);
+        }
+    }
+}

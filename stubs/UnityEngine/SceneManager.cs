@@ -1,0 +1,25 @@
+// Stand-in for UnityEngine.SceneManagement (the Unity engine isn't here): a load takes effect at the start of the next frame.
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public string name { get; internal set; }
+    }
+
+    public static class SceneManager
+    {
+        public static void LoadScene(string sceneName)
+        {
+            EngineHost.pendingScene = sceneName;
+            EngineHost.pendingOp = null;
+        }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName)
+        {
+            LoadScene(sceneName);
+            return EngineHost.pendingOp = new AsyncOperation();
+        }
+
+        public static Scene GetActiveScene() { return new Scene { name = EngineHost.sceneName }; }
+    }
+}
