@@ -89,6 +89,11 @@ public static class Device
 		foreach (Selectable b in UnityEngine.Object.FindObjectsOfType<Selectable> ()) {
 			if (b.enabled) {
 				buttons.Append (buttons.Length > 0 ? ", " : "buttons: ").Append (b.name).Append (b.interactable ? "" : " (disabled)");
+				if (b is Toggle) {
+					buttons.Append (((Toggle)b).isOn ? " (on)" : " (off)");
+				} else if (b is Slider) {
+					buttons.Append (" (").Append (((Slider)b).value.ToString (CultureInfo.InvariantCulture)).Append (')');
+				}
 			}
 		}
 		if (buttons.Length > 0) {

@@ -165,6 +165,7 @@ public static partial class Scenes
 		menu.maxEnemiesValText = Make<Text> ("maxEnemiesValText", settings);
 		menu.cameraAutoRotateToggle = Toggle ("cameraAutoRotateToggle", settings, menu.CameraAutoRotateToggleValueChanged);
 		menu.autoAimToggle = Toggle ("autoAimToggle", settings, menu.AutoAimToggleValueChanged);
+		menu.autoAimToggle.gameObject.SetActive (false);
 		menu.pcModeFiringToggle = Toggle ("pcModeFiringToggle", settings, menu.PCModeFiringToggleValueChanged);
 		menu.showFPSToggle = Toggle ("showFPSToggle", settings, menu.ShowFPSToggleValueChanged);
 		menu.runWalkToggleToggle = Toggle ("runWalkToggleToggle", settings, menu.RunWalkToggleToggleValueChanged);

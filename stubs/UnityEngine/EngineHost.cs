@@ -38,7 +38,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Clear();
             Application.platform = RuntimePlatform.Android;
-            QualitySettings.SetQualityLevel(3);
+            QualitySettings.EngineReset();
             Social.Reset();
             errors.Clear();
         }

@@ -81,7 +81,7 @@ namespace UnityEngine
             return SegmentDist2(seg, other) <= rr * rr;
         }
 
-        // The squared distance to convex core varies convexly along the segment: a ternary search finds its minimum.
+        // The squared distance to a convex core varies convexly along the segment: a ternary search finds its minimum.
         static float SegmentDist2(in Shape seg, in Shape other)
         {
             Vector3 ab = seg.b - seg.a;

@@ -30,10 +30,24 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        static int level = 3;
+        static int level = -1;
+        static string PrefsPath { get { return System.IO.Path.Combine(Application.persistentDataPath, "quality-level"); } }
         public static string[] names { get { return new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; } }
-        public static int GetQualityLevel() { return level; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { level = System.Math.Max(0, System.Math.Min(5, index)); }
+        internal static void EngineReset() { level = -1; }
+
+        // The player keeps the chosen level across runs, as Unity's player prefs do.
+        public static int GetQualityLevel()
+        {
+            if (level < 0 && !(System.IO.File.Exists(PrefsPath) && int.TryParse(System.IO.File.ReadAllText(PrefsPath), out level))) level = 3;
+            return level;
+        }
+
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true)
+        {
+            level = System.Math.Max(0, System.Math.Min(5, index));
+            System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+            System.IO.File.WriteAllText(PrefsPath, level.ToString());
+        }
     }
 
     public enum CursorLockMode { None, Locked, Confined }
