@@ -14,14 +14,17 @@ public static partial class Scenes
 
 	public static bool HasBuilder(string name)
 	{
-		return name != null && builders.ContainsKey (name);
+		return name != null && (builders.ContainsKey (name) || levels.ContainsKey (name));
 	}
 
 	public static void Build(string name)
 	{
 		Action builder;
+		Action<string> level;
 		if (builders.TryGetValue (name, out builder)) {
 			builder ();
+		} else if (levels.TryGetValue (name, out level)) {
+			level (name);
 		}
 	}
 
