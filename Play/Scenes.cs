@@ -131,11 +131,12 @@ public static partial class Scenes
 
 		Transform main = (menu.mainPanel = Make ("mainPanel", canvas)).transform;
 		Buttons (main, "StartButton", "OnlineButton", "SettingsButton", "LanguageButton", "PurchasesButton", "UserButton", "SignOutButton", "SaveToCloudButton", "ExitButton");
-		menu.akceUI = Make ("akceUI", main);
+		menu.akceUI = Make ("akceUI", canvas);
 		menu.akceText = Make<Text> ("akceText", menu.akceUI.transform);
-		menu.experUI = Make ("experUI", main);
+		menu.experUI = Make ("experUI", canvas);
 		menu.experText = Make<Text> ("experText", menu.experUI.transform);
 		menu.saveToCloudButton = main.Find ("SaveToCloudButton").GetComponent<Button> ();
+		menu.userButtonText = Make<Text> ("userButtonText", main.Find ("UserButton"));
 
 		Transform modes = (menu.modeSelectionPanel = Make ("modeSelectionPanel", canvas)).transform;
 		Buttons (modes, "OfflineGoButton", "BackFromModeSelectionButton");

@@ -31,6 +31,7 @@ public class MainMenuController : MonoBehaviour
 	public Button enterChapterButton; 	
 	public Button enterMissionButton; 
 	public Button saveToCloudButton;
+	public Text userButtonText;
 
 	public Text settingDescText;
 	public Text chapterNameText; 
@@ -661,6 +662,7 @@ public class MainMenuController : MonoBehaviour
 
 	public void UpdateUserButtonWith(string username)
 	{  
+		if (userButtonText) {userButtonText.text = username;}
 	}
 
 	public void UserButtonClicked()

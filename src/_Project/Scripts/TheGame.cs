@@ -1,6 +1,10 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Text;
 using UnityEngine;
+using GooglePlayGames;
+using GooglePlayGames.BasicApi;
+using GooglePlayGames.BasicApi.SavedGame;
 
 [System.Serializable]
 public class TheGame
@@ -96,6 +100,22 @@ public class TheGame
 		Directory.CreateDirectory (Application.persistentDataPath);
 		File.WriteAllText (SavePath (), JsonUtility.ToJson (this));
 		StartupManager.savesDoneToDisk++;
+		if (willStoreToCloud && Social.localUser.authenticated) {
+			SaveToCloud (defaultCloudSaveFileName);
+		}
+	}
+
+	void SaveToCloud(string fileName)
+	{
+		PlayGamesPlatform.Instance.SavedGame.OpenWithAutomaticConflictResolution (fileName, DataSource.ReadCacheOrNetwork, ConflictResolutionStrategy.UseLongestPlaytime, (status, game) => {
+			if (status == SavedRequestStatus.Success) {
+				PlayGamesPlatform.Instance.SavedGame.CommitUpdate (game, new SavedGameMetadataUpdate.Builder ().Build (), Encoding.UTF8.GetBytes (JsonUtility.ToJson (this)), (written, savedGame) => {
+					if (written == SavedRequestStatus.Success) {
+						StartupManager.savesDoneToCloud++;
+					}
+				});
+			}
+		});
 	}
 
 	public void ResetTheGame()
@@ -141,9 +161,32 @@ public class TheGame
 
 	public void ShowSelectUI()
 	{
+		PlayGamesPlatform.Instance.SavedGame.ShowSelectSavedGameUI ("Save", 1, true, false, (status, game) => {
+			if (status == SelectUIStatus.SavedGameSelected) {
+				SaveToCloud (game != null ? game.Filename : defaultCloudSaveFileName);
+			}
+		});
 	}
 
 	public void OpenSavedGameForCheckLoad(string fileName)
 	{
+		PlayGamesPlatform.Instance.SavedGame.OpenWithAutomaticConflictResolution (fileName, DataSource.ReadCacheOrNetwork, ConflictResolutionStrategy.UseLongestPlaytime, (status, game) => {
+			if (status == SavedRequestStatus.Success) {
+				PlayGamesPlatform.Instance.SavedGame.ReadBinaryData (game, (read, data) => {
+					if (read != SavedRequestStatus.Success || data.Length == 0) {
+						return;
+					}
+					TheGame cloud = JsonUtility.FromJson<TheGame> (Encoding.UTF8.GetString (data));
+					if (cloud.completedScenes.Count > completedScenes.Count || (cloud.completedScenes.Count == completedScenes.Count && cloud.experience > experience)) {
+						JsonUtility.FromJsonOverwrite (Encoding.UTF8.GetString (data), this);
+						SaveTheGame (false);
+						if (MainMenuController.instance) {
+							MainMenuController.instance.UpdateAkceText ();
+							MainMenuController.instance.UpdateExperText ();
+						}
+					}
+				});
+			}
+		});
 	}
 }
