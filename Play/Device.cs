@@ -122,6 +122,9 @@ public static class Device
 			MethodInfo m = mb.GetType ().GetMethod (name, BindingFlags.Public | BindingFlags.Instance, null, arg == null ? Type.EmptyTypes : new[] { typeof (string) }, null);
 			if (m != null) {
 				m.Invoke (mb, arg == null ? null : new object[] { arg });
+				if (!HasQuit) {
+					Touch (Vector3.zero); // the finger that pressed the button lifts: the game's touch code sees it too
+				}
 				EngineHost.Run (SettleSeconds);
 				return string.Empty;
 			}
@@ -132,17 +135,23 @@ public static class Device
 	static string Tap(string name)
 	{
 		GameObject go = Find (name);
-		if (!go || !Camera.main) {
+		Camera cam = Camera.main ?? (Camera.allCameras.Length > 0 ? Camera.allCameras [0] : null);
+		if (!go || !cam) {
 			return "no " + name + " here\n";
 		}
-		Vector3 p = Camera.main.WorldToScreenPoint (go.transform.position);
+		Touch (cam.WorldToScreenPoint (go.transform.position));
+		EngineHost.Run (SettleSeconds);
+		return string.Empty;
+	}
+
+	// A short touch at p: down for a frame, lifted the next.
+	static void Touch(Vector3 p)
+	{
 		Input.SetTouches (new Touch { fingerId = 0, position = p, phase = TouchPhase.Began });
 		EngineHost.Frame ();
 		Input.SetTouches (new Touch { fingerId = 0, position = p, phase = TouchPhase.Ended });
 		EngineHost.Frame ();
 		Input.SetTouches ();
-		EngineHost.Run (SettleSeconds);
-		return string.Empty;
 	}
 
 	public static GameObject Find(string name)

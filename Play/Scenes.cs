@@ -14,7 +14,7 @@ public static partial class Scenes
 
 	public static bool HasBuilder(string name)
 	{
-		return name != null && (builders.ContainsKey (name) || levels.ContainsKey (name));
+		return name != null && (builders.ContainsKey (name) || levels.ContainsKey (name) || missionScenes.ContainsKey (name));
 	}
 
 	public static void Build(string name)
@@ -23,7 +23,7 @@ public static partial class Scenes
 		Action<string> level;
 		if (builders.TryGetValue (name, out builder)) {
 			builder ();
-		} else if (levels.TryGetValue (name, out level)) {
+		} else if (levels.TryGetValue (name, out level) || missionScenes.TryGetValue (name, out level)) {
 			level (name);
 		}
 	}

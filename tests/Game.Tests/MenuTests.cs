@@ -107,9 +107,12 @@ public class MenuTests
 		Click ("NextMissionButtonClicked");
 		Assert.Contains ("NextMissionButton (disabled), EnterMissionButton (disabled)", Screen ());
 		Click ("PreviousMissionButtonClicked");
-		Assert.Equal ("Scenes/RamiThrowScene", Enter ("EnterMissionButtonClicked"));
-		Assert.Equal (100, SceneLoader.instance.nextMissionBaseRewardAkce);
-		Assert.Equal (4, SceneLoader.instance.nextMissionBaseRewardExper);
+		Click ("EnterMissionButtonClicked");
+		Assert.Equal ("Scenes/RamiThrowScene", EngineHost.sceneName);
+		Assert.Equal (100, TPSGameController.instance.akceToEarnOnCompletion);
+		Assert.Equal (4, TPSGameController.instance.experToEarnOnCompletion);
+		SceneLoader.instance.LoadScene ("Scenes/MainMenuScene");
+		EngineHost.Run (0.5f);
 		Assert.Equal ("Scenes/RamiMainScene", Enter ("EnterChapterButtonClicked"));
 		Click ("PreviousChapterButtonClicked");
 		Assert.Equal ("Scenes/CiftlikScene", Enter ("EnterChapterButtonClicked"));

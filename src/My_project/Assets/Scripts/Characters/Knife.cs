@@ -34,6 +34,7 @@ public class Knife : MonoBehaviour
 					rb.isKinematic = true;
 				}
 				transform.parent = targetHittable.transform;
+				targetHittable.stabbedKnives++;
 				targetHittable.ReceiveDamage (damage);
 			}
 		}
