@@ -10,6 +10,7 @@ public static partial class Scenes
 	static readonly Dictionary<string, Action> builders = new Dictionary<string, Action> {
 		{ "Scenes/StartupScene", StartupScene },
 		{ "Scenes/MainMenuScene", MainMenuScene },
+		{ "Scenes/Curcuna", Curcuna },
 	};
 
 	public static bool HasBuilder(string name)

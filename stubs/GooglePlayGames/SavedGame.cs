@@ -40,6 +40,7 @@ namespace GooglePlayGames
         public static readonly PlayGamesPlatform Instance = new PlayGamesPlatform();
 
         public SavedGameClient SavedGame { get; } = new SavedGameClient();
+        public RealTimeClient RealTime { get; } = new RealTimeClient();
     }
 
     public class SavedGameClient

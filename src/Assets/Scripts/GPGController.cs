@@ -9,7 +9,7 @@ using System.Text;
 using AdColony;
 
 
-public class GPGController : MonoBehaviour 
+public class GPGController : MonoBehaviour, GooglePlayGames.BasicApi.Multiplayer.RealTimeMultiplayerListener
 {
 	AdColony.InterstitialAd _ad;
 	
@@ -156,6 +156,7 @@ public class GPGController : MonoBehaviour
 
 		Debug.Log ("Calling CreateQuickGame to GPG");
 		if (Social.localUser.authenticated) {
+			GooglePlayGames.PlayGamesPlatform.Instance.RealTime.CreateQuickGame ((uint)minimumEnemies, (uint)maximumEnemies, 0, this);
 		}
 	}
 	
@@ -172,6 +173,8 @@ public class GPGController : MonoBehaviour
 		Debug.Log ("OnRoomConnected: Success:" + success);
 		if (WaitingRoomController.instance) {
 			WaitingRoomController.instance.OnRoomConnected(success);
+		} else if (success && theMainMenuController) {
+			SceneLoader.instance.LoadScene ("Scenes/Curcuna");
 		}
 
 		isRoomConnected = success;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.CrossPlatformInput;
@@ -316,6 +317,8 @@ public class MultiplayerCharacter : MonoBehaviour {
             GPGController.instance.theCharacter = this;
         }
 
+        myParticipantID = PlayGamesPlatform.Instance.RealTime.GetSelf().ParticipantId;
+        myOrder = PlayGamesPlatform.Instance.RealTime.GetConnectedParticipants().FindIndex(p => p.ParticipantId == myParticipantID);
 
         nextStatusMessageSendTime = Time.time + statusMessageSendRate;
 
@@ -1269,6 +1272,7 @@ public class MultiplayerCharacter : MonoBehaviour {
             {
                 GPGController.instance.OnRealTimeMessageReceived(false, "dummy", bytearr);
             }
+            PlayGamesPlatform.Instance.RealTime.SendMessageToAll(false, bytearr);
     }
 
     public void JumpStartTheAvatar(string playerID, Vector3 thePos)
@@ -1372,7 +1376,6 @@ public class MultiplayerCharacter : MonoBehaviour {
             {
                 meHittable.ReceiveDamage(1000f);
                 meHittable.HealthUpdated();
-                meHittable.FakeDie();
             }
         }
         else
@@ -1791,7 +1794,7 @@ public class MultiplayerCharacter : MonoBehaviour {
         }
         else
         {
-            int theIndex = -1;
+            int theIndex = PlayGamesPlatform.Instance.RealTime.GetConnectedParticipants().FindIndex(p => p.ParticipantId == playerID);
             if (theIndex >= 0)
             {
                 GameObject prefabToUse = null;
@@ -1829,7 +1832,7 @@ public class MultiplayerCharacter : MonoBehaviour {
 
     public void PlayerLeft(string playerID)
     {
-        string playerName = " ";
+        string playerName = PlayGamesPlatform.Instance.RealTime.GetParticipant(playerID).DisplayName;
 
         if(LocalizationManager.instance != null)
         {
@@ -2243,6 +2246,7 @@ public class MultiplayerCharacter : MonoBehaviour {
         {
             GPGController.instance.OnRealTimeMessageReceived(true, "dummy", bytearr);
         }
+        PlayGamesPlatform.Instance.RealTime.SendMessageToAll(true, bytearr);
 
         Invoke("Spawn", 3f);
 
@@ -2257,6 +2261,7 @@ public class MultiplayerCharacter : MonoBehaviour {
         {
             GPGController.instance.OnRealTimeMessageReceived(true, "dummy", bytearr);
         }
+        PlayGamesPlatform.Instance.RealTime.SendMessageToAll(true, bytearr);
     }
 
     public void PlayerFiredBullet(Vector3 toThePoint)
@@ -2267,6 +2272,7 @@ public class MultiplayerCharacter : MonoBehaviour {
         {
             GPGController.instance.OnRealTimeMessageReceived(true, "dummy", bytearr);
         }
+        PlayGamesPlatform.Instance.RealTime.SendMessageToAll(true, bytearr);
     }
 
     public void PlayerCrippled()
@@ -2277,6 +2283,7 @@ public class MultiplayerCharacter : MonoBehaviour {
         {
             GPGController.instance.OnRealTimeMessageReceived(true, "dummy", bytearr);
         }
+        PlayGamesPlatform.Instance.RealTime.SendMessageToAll(true, bytearr);
     }
 
     public void PlayerTargetedPoint(Vector3 thePoint)
@@ -2287,6 +2294,7 @@ public class MultiplayerCharacter : MonoBehaviour {
         {
             GPGController.instance.OnRealTimeMessageReceived(true, "dummy", bytearr);
         }
+        PlayGamesPlatform.Instance.RealTime.SendMessageToAll(true, bytearr);
     }
 
     public void PlayerClickedJump()
@@ -2306,6 +2314,7 @@ public class MultiplayerCharacter : MonoBehaviour {
         {
             GPGController.instance.OnRealTimeMessageReceived(true, "dummy", bytearr);
         }
+        PlayGamesPlatform.Instance.RealTime.SendMessageToAll(true, bytearr);
     }
 
     public void PlayerActuallyJumped()
@@ -2318,6 +2327,7 @@ public class MultiplayerCharacter : MonoBehaviour {
         {
             GPGController.instance.OnRealTimeMessageReceived(false, "dummy", bytearr);
         }
+        PlayGamesPlatform.Instance.RealTime.SendMessageToAll(false, bytearr);
     }
 
     public void PlayerDipcikTargetedSomeone(string victimID)
@@ -2335,12 +2345,14 @@ public class MultiplayerCharacter : MonoBehaviour {
         {
             GPGController.instance.OnRealTimeMessageReceived(true, "dummy", bytearr);
         }
+        PlayGamesPlatform.Instance.RealTime.SendMessageToAll(true, bytearr);
     }
 
     public void PlayerKilledPlayer(string victimID)
     {
         string str = "K$" + victimID;
         byte[] bytearr = System.Text.Encoding.UTF8.GetBytes(str);
+        PlayGamesPlatform.Instance.RealTime.SendMessageToAll(true, bytearr);
     }
 
 
@@ -2358,6 +2370,7 @@ public class MultiplayerCharacter : MonoBehaviour {
         {
             GPGController.instance.OnRealTimeMessageReceived(true, "dummy", bytearr);
         }
+        PlayGamesPlatform.Instance.RealTime.SendMessageToAll(true, bytearr);
     }
 
 
@@ -2375,6 +2388,7 @@ public class MultiplayerCharacter : MonoBehaviour {
         {
             GPGController.instance.OnRealTimeMessageReceived(true, "dummy", bytearr);
         }
+        PlayGamesPlatform.Instance.RealTime.SendMessageToAll(true, bytearr);
     }
 
 
@@ -2387,6 +2401,7 @@ public class MultiplayerCharacter : MonoBehaviour {
         {
             GPGController.instance.OnRealTimeMessageReceived(true, "dummy", bytearr);
         }
+        PlayGamesPlatform.Instance.RealTime.SendMessageToAll(true, bytearr);
     }
 
     public void CrouchButtonClicked()
@@ -2491,6 +2506,7 @@ public class MultiplayerCharacter : MonoBehaviour {
         {
             GPGController.instance.OnRealTimeMessageReceived(true, "dummy", bytearr);
         }
+        PlayGamesPlatform.Instance.RealTime.SendMessageToAll(true, bytearr);
     }
 
     public void PlayerEndedReloading()
@@ -2501,6 +2517,7 @@ public class MultiplayerCharacter : MonoBehaviour {
         {
             GPGController.instance.OnRealTimeMessageReceived(true, "dummy", bytearr);
         }
+        PlayGamesPlatform.Instance.RealTime.SendMessageToAll(true, bytearr);
     }
 
 
@@ -3266,6 +3283,7 @@ public class MultiplayerCharacter : MonoBehaviour {
         {
             SceneLoader.instance.willSpawnNearMultiStarter = true;
         }
+        PlayGamesPlatform.Instance.RealTime.LeaveRoom();
 
         LoadBackToTheMainMenuScene();
 
@@ -3815,6 +3833,7 @@ public class MultiplayerCharacter : MonoBehaviour {
         }
 
         isSpawned = false;
+        PlayGamesPlatform.Instance.RealTime.LeaveRoom();
 
         Debug.Log("Posting Score to Def. Lead.");
         ShowNotification(null, "time_is_up");
@@ -3857,7 +3876,7 @@ public class MultiplayerCharacter : MonoBehaviour {
 
     public void ShowDefaultLeaderboardUI()
     {
-
+        Social.ShowLeaderboardUI();
     }
 
     public void ShowTheInter()

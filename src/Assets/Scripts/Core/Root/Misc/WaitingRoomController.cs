@@ -175,6 +175,7 @@ public class WaitingRoomController : MonoBehaviour
     }
 	public void LeaveTheRoom(){
 		isInGoodSearch = false;
+		GooglePlayGames.PlayGamesPlatform.Instance.RealTime.LeaveRoom();
 	}
     private void UpdateLobbyOutputText(string textt)
     {
