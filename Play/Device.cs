@@ -121,7 +121,11 @@ public static class Device
 			}
 			MethodInfo m = mb.GetType ().GetMethod (name, BindingFlags.Public | BindingFlags.Instance, null, arg == null ? Type.EmptyTypes : new[] { typeof (string) }, null);
 			if (m != null) {
-				m.Invoke (mb, arg == null ? null : new object[] { arg });
+				try {
+					m.Invoke (mb, arg == null ? null : new object[] { arg });
+				} catch (TargetInvocationException e) {
+					Debug.LogError (e.InnerException);
+				}
 				if (!HasQuit) {
 					Touch (Vector3.zero); // the finger that pressed the button lifts: the game's touch code sees it too
 				}

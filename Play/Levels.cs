@@ -121,6 +121,9 @@ public static partial class Scenes
 		h.upperVisiblePoint = Part ("Head", armature, new Vector3 (0, 1.65f, 0), "EnemyBodiesLayer");
 		h.upperVisiblePoint.AddComponent<SphereCollider> ().radius = 0.15f;
 		h.hitCenter = Box ("Torso", armature, new Vector3 (0, 1.15f, 0), new Vector3 (0.5f, 0.7f, 0.3f), "EnemyBodiesLayer");
+		foreach (GameObject bone in new[] { h.upperVisiblePoint, h.hitCenter }) {
+			bone.AddComponent<Rigidbody> ().isKinematic = true; // the ragdoll, still while the animator drives it
+		}
 		Gunner g = go.AddComponent<Gunner> ();
 		g.gunDamage = 10;
 		g.gunRange = 20;
@@ -184,6 +187,10 @@ public static partial class Scenes
 		gc.markedSpawnPoints = new[] { marked };
 		gc.missionGlow = Template ("MissionGlow", prefabs);
 		gc.ezanlarObject = Template ("Ezanlar", prefabs);
+		gc.horseNeighSounds = new[] { new AudioClip { name = "Neigh" } };
+		gc.horsePuffSounds = new[] { new AudioClip { name = "Puff" } };
+		gc.horseBrssSounds = new[] { new AudioClip { name = "Brss" } };
+		gc.horseHirrSounds = new[] { new AudioClip { name = "Hirr" } };
 		gc.bloodHit = Template ("BloodHit", prefabs);
 		gc.bulletConcreteHitExplosion = Template ("ConcreteHit", prefabs);
 		gc.bulletMarkPrefab = Template ("BulletMark", prefabs);
@@ -251,6 +258,7 @@ public static partial class Scenes
 			}
 		}
 		pc.eyeCenter = Part ("EyeCenter", pt, new Vector3 (0, 1.6f, 0.1f));
+		pc.theCompass = Part ("Compass", pt, new Vector3 (0, 2.3f, 0));
 		pc.movementIndicator = Part ("MovementIndicator", pt, new Vector3 (0, 0.1f, 0));
 		pc.thrownKnife = Template ("ThrownKnife", prefabs);
 		pc.thrownKnife.AddComponent<Knife> ();
@@ -312,20 +320,27 @@ public static partial class Scenes
 		pc.mapCamera.orthographic = true;
 		pc.mapCamera.orthographicSize = 150;
 
-		// Those the player meets: enemies (one out of range, one behind the cover, one by the ally), an ally, civilians,
-		// a horse to ride, a free horse with its cart, pickups and a moving platform.
+		// Those the player meets: enemies (one out of range, one behind the cover, one by the ally, a runner who gives up
+		// when Enemy1 falls), an ally, civilians, a horse to ride, a free horse with its cart, pickups and a moving platform.
 		Transform npcs = Make ("NPCs", null, false).transform;
-		Armed<Enemy> ("Enemy1", npcs, new Vector3 (7, 0, 9), 0, gunBlow);
+		Gunner enemy1 = Armed<Enemy> ("Enemy1", npcs, new Vector3 (7, 0, 9), 0, gunBlow);
 		Armed<Enemy> ("Enemy2", npcs, new Vector3 (12, 0, 32), 0, gunBlow);
 		Armed<Enemy> ("Enemy3", npcs, new Vector3 (-12, 0, 18), 0, gunBlow);
 		Armed<Enemy> ("Enemy4", npcs, new Vector3 (-70, 0, -40), 0, gunBlow);
+		Enemy runner = Armed<Enemy> ("Enemy5", npcs, new Vector3 (25, 0, 5), 0, gunBlow).GetComponent<Enemy> ();
+		runner.willRunAwayFromPlayer = true;
+		enemy1.gameObject.AddComponent<Triggerer> ().enemyToSurrender = runner;
 		Ally ally = Armed<Ally> ("Ally", npcs, new Vector3 (-50, 0, -25), 0, gunBlow).GetComponent<Ally> ();
 		ally.followedObject = player;
 		ally.healRatePerSecond = 0.05f;
+		ally.wantedFireRange = 15;
+		ally.GetComponent<Gunner> ().gunDamage = 40;
 		Civilian ("Civilian1", npcs, new Vector3 (20, 0, 20)).canHaveHaracMission = true;
-		Civilian ("Civilian2", npcs, new Vector3 (-20, 0, 25)).isSitter = true;
-		Civilian ("Civilian3", npcs, new Vector3 (25, 0, -10)).turnsToPlayer = true;
-		RideableHorse horse = Root<RideableHorse> ("Horse", npcs, new Vector3 (-5, 0, -2), 0, "WallsLayer");
+		Civilian sitter = Civilian ("Civilian2", npcs, new Vector3 (-20, 0, 25));
+		Civilian watcher = Civilian ("Civilian3", npcs, new Vector3 (25, 0, -10));
+		sitter.isSitter = watcher.turnsToPlayer = true;
+		sitter.isRandomWalker = watcher.isRandomWalker = false;
+		RideableHorse horse = Root<RideableHorse> ("Horse", npcs, new Vector3 (-10, 0, -2), 0, "WallsLayer");
 		CapsuleCollider belt = Body (horse.gameObject, 2.4f, 0.5f);
 		belt.direction = 2;
 		belt.center = new Vector3 (0, 1.2f, 0);
@@ -333,12 +348,24 @@ public static partial class Scenes
 		Clips (horse.gameObject.AddComponent<Animator> (), null, HorseClips);
 		horse.manPoint = Part ("ManPoint", horse.transform, new Vector3 (0, 1.5f, 0));
 		horse.mapIcon = Part ("MapIcon", horse.transform, new Vector3 (0, 5, 0));
+		// The road out, ahead of the horse: riding on keeps the horse for the next scene.
+		GameObject road = Box ("Road", world, new Vector3 (-10, 1, 60), new Vector3 (10, 2, 4), "Ignore Raycast", true);
+		road.AddComponent<TriggeredPauserMessage> ().willShowAMessage = false;
+		Triggerer roadOut = road.AddComponent<Triggerer> ();
+		roadOut.willKeepTheHorse = roadOut.willSwitchToAScene = true;
+		roadOut.sceneToSwitchTo = "Scenes/TownScene";
 		FreeHorse freeHorse = Root<FreeHorse> ("FreeHorse", npcs, new Vector3 (20, 0, -30));
 		freeHorse.gameObject.AddComponent<NavMeshAgent> ();
 		Clips (freeHorse.gameObject.AddComponent<Animator> (), null, HorseClips);
 		freeHorse.followCloseEnoughDistance = 5;
+		Body (freeHorse.gameObject, 2.4f, 0.5f);
+		freeHorse.gameObject.AddComponent<Rigidbody> ().isKinematic = true;
+		GameObject routeA = Box ("HorseRouterA", world, new Vector3 (20, 0, -30), new Vector3 (3, 4, 3), null, true);
+		GameObject routeB = Box ("HorseRouterB", world, new Vector3 (20, 0, -5), new Vector3 (3, 4, 3), null, true);
+		routeA.AddComponent<FreeHorseRouter> ().routingPoint = routeB;
+		routeB.AddComponent<FreeHorseRouter> ().routingPoint = routeA;
 		HorseFollowingCart cart = Root<HorseFollowingCart> ("Cart", npcs, new Vector3 (20, 0, -34));
-		cart.anchorPoint = Part ("CartAnchor", freeHorse.transform, new Vector3 (0, 1, -1.5f));
+		cart.anchorPoint = Part ("CartAnchor", freeHorse.transform, new Vector3 (0, 0, -1.5f));
 		cart.wheels = new[] { Part ("LeftWheel", cart.transform, new Vector3 (-1, 0.5f, 0)), Part ("RightWheel", cart.transform, new Vector3 (1, 0.5f, 0)) };
 		Pickup ("AmmoPickup", npcs, new Vector3 (2, 0.5f, -4), 6, 0, 0);
 		Pickup ("KnifePickup", npcs, new Vector3 (-2, 0.5f, -4), 0, 2, 0);
@@ -348,9 +375,18 @@ public static partial class Scenes
 		platform.visitPoints = new[] { Part ("PlatformStopA", world, new Vector3 (30, 0, -20)), Part ("PlatformStopB", world, new Vector3 (30, 0, 20)) };
 		Box ("Deck", platform.transform, new Vector3 (0, 0.1f, 0), new Vector3 (4, 0.2f, 4), "WallsLayer");
 		Box ("PlatformTrigger", platform.transform, new Vector3 (0, 1.1f, 0), new Vector3 (4, 2, 4), null, true).AddComponent<TouchPlatform> ();
+		// An ambush: walking into its zone wakes a ghost that sends two men to the rally point.
+		Ghost ghost = Root<Ghost> ("Ghost", world, new Vector3 (0, 0, -90));
+		ghost.producedEnemyPrefab1 = Armed<Enemy> ("GhostEnemy", prefabs, Vector3.zero, 0, gunBlow).gameObject;
+		ghost.countToProduce = 2;
+		ghost.rallyPoint = Part ("RallyPoint", world, new Vector3 (0, 0, -60));
+		GameObject ambush = Box ("AmbushZone", world, new Vector3 (0, 1, -45), new Vector3 (20, 2, 4), null, true);
+		ambush.AddComponent<TriggeredPauserMessage> ().willShowAMessage = false;
+		ambush.AddComponent<Triggerer> ().objectToActivate = ghost.gameObject;
 		if (name == "Scenes/AutoAimTryScene") {
 			Make ("AutoAimTryButtonEnabler", npcs).AddComponent<AutoAimTryButtonEnabler> ();
 		}
+		Missions (name, gc, world, npcs);
 
 		foreach (Transform root in new[] { world, hud, cam.transform, pc.mapCamera.transform, gc.transform, pt, npcs }) {
 			root.gameObject.SetActive (true);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AI's NavMeshAgent (the Unity engine isn't here): written from the game's calls; it walks a straight line to its destination.
+// Stand-in for UnityEngine.AI's NavMeshAgent (the Unity engine isn't here): written from the game's calls; it walks a straight line on the ground to its destination.
 namespace UnityEngine.AI
 {
     public class NavMeshAgent : Behaviour
@@ -45,6 +45,7 @@ namespace UnityEngine.AI
         internal override void EngineUpdate(float dt)
         {
             Vector3 to = target - transform.position;
+            to.y = 0f; // it keeps to the ground, whatever the height of its destination
             float left = to.magnitude - stoppingDistance;
             if (!hasTarget || isStopped || left <= 1e-3f) { velocity = Vector3.zero; return; }
             Vector3 dir = to.normalized;

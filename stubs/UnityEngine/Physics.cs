@@ -259,6 +259,9 @@ namespace UnityEngine
                     if (under > 0f) to += hit.normal * under;
                     float vn = Vector3.Dot(velocity, hit.normal);
                     if (vn < 0f) velocity -= hit.normal * vn;
+                    // A body resting on a surface slows by friction (the default material's 0.6 under gravity).
+                    Vector3 slide = velocity - hit.normal * Vector3.Dot(velocity, hit.normal);
+                    if (hit.normal.y > 0.5f && slide.sqrMagnitude > 1e-8f) velocity -= slide * Mathf.Min(1f, 0.6f * -Physics.gravity.y * dt / slide.magnitude);
                 }
             }
             transform.position = to;

@@ -412,7 +412,7 @@ public class TPSGameController : MonoBehaviour
                 while(!isAppHappening && appLoops < 100)
                 {
                     appLoops++;
-                    int appIndex = Random.Range(0, thePlayer.civilians.Count - 1);
+                    int appIndex = Random.Range(0, thePlayer.civilians.Count);
                     Civilian theHostage = thePlayer.civilians[appIndex];
                     if(theHostage)
                     {
@@ -455,7 +455,7 @@ public class TPSGameController : MonoBehaviour
         {
             if(TheGame.instance != null && TheGame.instance.lastCompletedMissionType != TheGame.MISSIONTYPE_HOSTAGE)
             {
-                int appIndex = Random.Range(0, thePlayer.civilians.Count - 1);
+                int appIndex = Random.Range(0, thePlayer.civilians.Count);
                 Civilian theHostage = thePlayer.civilians[appIndex];
                 if(theHostage)
                 {

@@ -387,7 +387,7 @@ public class Triggerer : MonoBehaviour
 
         if (willUnlockAnAchievement)
         {
-
+            Social.ReportProgress(achievementID, 100, (bool success) => { Debug.Log("Achievement " + achievementID + ": " + success); });
         }
 
         if (willMakeCalmClipContinuous && TPSGameController.instance)

@@ -3646,6 +3646,7 @@ public class ThirPersonCharacter : MonoBehaviour {
 	}
 	
 	public void ShowLeaderboardButtonClicked(){
+		Social.ShowLeaderboardUI();
 	}
 	
 	public void PlayerDied(){
