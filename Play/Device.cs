@@ -115,6 +115,9 @@ public static class Device
 			EngineHost.Run (SettleSeconds);
 			return string.Empty;
 		}
+		if (name.EndsWith ("ButtonClicked") && !OnScreen (name.Substring (0, name.Length - "Clicked".Length))) {
+			return "no " + name.Substring (0, name.Length - "Clicked".Length) + " to press on the screen\n";
+		}
 		foreach (MonoBehaviour mb in UnityEngine.Object.FindObjectsOfType<MonoBehaviour> ()) {
 			if (!mb.isActiveAndEnabled) {
 				continue;
@@ -134,6 +137,21 @@ public static class Device
 			}
 		}
 		return "nothing here does " + name + "\n";
+	}
+
+	// A button that the scene wires by that name can only be pressed while it is shown and enabled.
+	static bool OnScreen(string button)
+	{
+		bool wired = false;
+		foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button> (true)) {
+			if (b.name == button) {
+				wired = true;
+				if (b.isActiveAndEnabled && b.interactable) {
+					return true;
+				}
+			}
+		}
+		return !wired;
 	}
 
 	static string Tap(string name)

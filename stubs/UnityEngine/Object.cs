@@ -66,6 +66,13 @@ namespace UnityEngine
             foreach (var c in EngineHost.comps) if (c is T t && !c.destroyed && c.go.activeInHierarchy) found.Add(t);
             return found.ToArray();
         }
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
+        {
+            if (!includeInactive) return FindObjectsOfType<T>();
+            var found = new List<T>();
+            foreach (var c in EngineHost.comps) if (c is T t && !c.destroyed) found.Add(t);
+            return found.ToArray();
+        }
         public static Object FindObjectOfType(Type type) { var a = FindObjectsOfType(type); return a.Length > 0 ? (Object)a.GetValue(0) : null; }
 
         public static Object[] FindObjectsOfType(Type type)

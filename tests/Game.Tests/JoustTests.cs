@@ -80,22 +80,23 @@ public class JoustTests
 		Assert.Equal ("p_local", Room.GetConnectedParticipants ().Single ().ParticipantId);
 	}
 
-	// The chapter map's online MissionStarter isn't built yet (issue 6): the test makes the WaitingRoomController as StartMyScene does.
 	[Fact]
 	public void TheMapsWaitingRoomShowsTheLobbyRetriesAFailedRoomWithFewerOpponentsAndStartsTheRound()
 	{
-		Fresh.Start ();
-		Device.Command ("click StoryChaptersButtonClicked");
-		Device.Command ("click EnterChapterButtonClicked");
+		string data = Fresh.Start ();
+		TheGame.instance.addToCompletedScenes ("Scenes/TutorialScene");
+		TheGame.instance.SaveTheGame (false);
+		Fresh.Start (data);
+		Device.Command ("click StartButtonClicked");
 		EngineHost.Run (1f);
 		Text lobby = TPSGameController.thePlayer.subtitleText, notice = TPSGameController.thePlayer.notificationText;
-		TPSGameController.thePlayer.MultiSearchStarted ();
-		Assert.StartsWith ("Searching for opponents.", notice.text);
-		GameObject wrc = new GameObject ("WRC");
-		wrc.AddComponent<WaitingRoomController> ().lobbyOutput = lobby;
-		UnityEngine.Object.DontDestroyOnLoad (wrc);
+		TPSGameController.thePlayer.transform.position = Scenes.OnlineStarterPlace;
+		EngineHost.Run (0.5f);
 		Room.FailNextRoom ();
-		EngineHost.Run (1f);
+		Device.Command ("click GoToMissionButtonClicked");
+		Assert.StartsWith ("Searching for opponents.", notice.text);
+		Assert.NotNull (WaitingRoomController.instance);
+		EngineHost.Run (0.75f);
 		Assert.Equal ("Connecting to the server...", lobby.text);
 		EngineHost.Run (1.6f);
 		Assert.Equal ("Connected. Looking for players (7) ...", lobby.text);

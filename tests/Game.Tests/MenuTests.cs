@@ -57,9 +57,13 @@ public class MenuTests
 	public void StoryGoesToTheTutorialThenTheFarmThenTheStoryPanel()
 	{
 		string data = Fresh.Start ();
+		string[] toSingleMode = { "OnlineButtonClicked", "QuickMatchBackButtonClicked", "OfflineGoButtonClicked" };
 		Assert.Equal ("Scenes/TutorialScene", Enter ("StartButtonClicked"));
+		Click (toSingleMode);
 		Assert.Equal ("Scenes/TutorialScene", Enter ("TutorialGoButtonClicked"));
+		Click (toSingleMode);
 		Assert.Equal ("Scenes/TownScene", Enter ("HuntButtonClicked"));
+		Click (toSingleMode);
 		Assert.Equal ("Scenes/CiftlikScene", Enter ("StoryButtonClicked"));
 		Complete ("Scenes/TutorialScene");
 		Assert.Equal ("Scenes/CiftlikScene", Enter ("StartButtonClicked"));
@@ -70,10 +74,13 @@ public class MenuTests
 		Fresh.Start (data);
 		Click ("StartButtonClicked");
 		Assert.EndsWith ("buttons: StoryContinueButton, StoryChaptersButton, StoryMainPanelBackButton\n", Screen ());
-		Click ("StoryMainPanelBackButtonClicked", "OfflineGoButtonClicked", "BackFromModeSelectionButtonClicked");
+		Click ("StoryMainPanelBackButtonClicked", "OnlineButtonClicked", "QuickMatchBackButtonClicked", "BackFromModeSelectionButtonClicked");
 		Assert.Contains ("StartButton", Screen ());
+		Click (toSingleMode);
 		Assert.Contains ("StoryButton, TutorialGoButton, HuntButton, SingleModeSelectionBackButton", Screen ());
-		Click ("SingleModeSelectionBackButtonClicked", "OfflineGoButtonClicked", "StoryButtonClicked");
+		Click ("SingleModeSelectionBackButtonClicked");
+		Click (toSingleMode);
+		Click ("StoryButtonClicked");
 		Assert.DoesNotContain ("HuntButton", Screen ());
 		Assert.Contains ("StoryContinueButton", Screen ());
 		Assert.Equal ("Scenes/RamiFindScene", Enter ("StoryContinueButtonClicked"));
@@ -84,22 +91,28 @@ public class MenuTests
 	public void ChaptersAndMissionsAreShownLocalizedAndEnteredWhenUnlocked()
 	{
 		string data = Fresh.Start ();
-		Click ("StoryChaptersButtonClicked");
+		Complete ("Scenes/TutorialScene", "Scenes/CiftlikScene");
+		TheGame.instance.SaveTheGame (false);
+		Fresh.Start (data);
+		Click ("StartButtonClicked", "StoryChaptersButtonClicked");
 		string s = Screen ();
-		Assert.Contains ("chapterNameText: The Farm\nchapterDescText: A quiet farm", s);
-		Assert.Contains ("PreviousChapterButton (disabled), NextChapterButton, EnterChapterButton, ChaptersBackButton\n", s);
-		Click ("NextChapterButtonClicked");
-		s = Screen ();
 		Assert.Contains ("chapterNameText: Rami\n", s);
 		Assert.Contains ("missionNameText: Find the Informant\n", s);
 		Assert.DoesNotContain ("missionDescText", s);
-		Assert.Contains ("EnterChapterButton (disabled), PreviousMissionButton (disabled), NextMissionButton, EnterMissionButton (disabled)", s);
+		Assert.Contains ("EnterChapterButton, PreviousMissionButton (disabled), NextMissionButton, EnterMissionButton (disabled)", s);
+		Click ("NextChapterButtonClicked");
+		Assert.Contains ("NextChapterButton (disabled), EnterChapterButton (disabled)", Screen ());
+		Click ("PreviousChapterButtonClicked", "PreviousChapterButtonClicked");
+		s = Screen ();
+		Assert.Contains ("chapterNameText: The Farm\nchapterDescText: A quiet farm", s);
+		Assert.Contains ("PreviousChapterButton (disabled), NextChapterButton, EnterChapterButton, ChaptersBackButton\n", s);
+		Assert.Equal ("Scenes/CiftlikScene", Enter ("EnterChapterButtonClicked"));
 
-		Complete ("Scenes/TutorialScene", "Scenes/CiftlikScene", "Scenes/RamiFindScene", "Scenes/RamiThrowScene");
+		Complete ("Scenes/RamiFindScene", "Scenes/RamiThrowScene");
 		TheGame.instance.chapterGangsCleared [1] = 1;
 		TheGame.instance.SaveTheGame (false);
 		Fresh.Start (data);
-		Click ("StoryChaptersButtonClicked");
+		Click ("StartButtonClicked", "StoryChaptersButtonClicked");
 		s = Screen ();
 		Assert.Contains ("chapterNameText: Rami\n", s);
 		Assert.Contains ("missionNameText: Knife Throwing Lesson\nmissionDescText: The old sergeant", s);
@@ -113,9 +126,8 @@ public class MenuTests
 		Assert.Equal (4, TPSGameController.instance.experToEarnOnCompletion);
 		SceneLoader.instance.LoadScene ("Scenes/MainMenuScene");
 		EngineHost.Run (0.5f);
+		Click ("StartButtonClicked", "StoryChaptersButtonClicked");
 		Assert.Equal ("Scenes/RamiMainScene", Enter ("EnterChapterButtonClicked"));
-		Click ("PreviousChapterButtonClicked");
-		Assert.Equal ("Scenes/CiftlikScene", Enter ("EnterChapterButtonClicked"));
 	}
 
 	[Fact]

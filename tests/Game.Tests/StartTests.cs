@@ -11,33 +11,40 @@ public class StartTests
 		Assert.Equal ("Scenes/MainMenuScene", EngineHost.sceneName);
 		Assert.True (StartupManager.isFirstOpening);
 		Assert.NotNull (StartupManager.iapManager);
-		Device.Command ("click StoryChaptersButtonClicked");
-		Assert.Contains ("chapterNameText: The Farm", Device.Command ("screen"));
+		Device.Command ("click SettingsButtonClicked");
+		Device.Command ("click showFPSToggle");
+		Assert.Contains ("settingDescText: Shows the frame rate", Device.Command ("screen"));
 
 		TheGame.instance.preferredLanguage = SystemLanguage.Turkish;
 		TheGame.instance.SaveTheGame (false);
 		Fresh.Start (data);
 		Assert.False (StartupManager.isFirstOpening);
-		Device.Command ("click StoryChaptersButtonClicked");
-		Assert.Contains ("chapterNameText: Çiftlik", Device.Command ("screen"));
+		Device.Command ("click SettingsButtonClicked");
+		Device.Command ("click showFPSToggle");
+		Assert.Contains ("settingDescText: Ekranda kare hızını", Device.Command ("screen"));
 	}
 
 	[Fact]
 	public void ALanguageButtonSavesTheChoiceAndReloadsTheMenuInIt()
 	{
 		string data = Fresh.Start ();
+		Device.Command ("click LanguageButtonClicked");
 		Device.Command ("click TurkishButtonClicked");
 		EngineHost.Run (1f);
 		Assert.Equal ("Scenes/MainMenuScene", EngineHost.sceneName);
-		Device.Command ("click StoryChaptersButtonClicked");
-		Assert.Contains ("chapterDescText: Şehrin dışında", Device.Command ("screen"));
+		Device.Command ("click SettingsButtonClicked");
+		Device.Command ("click cameraAutoRotateToggle");
+		Assert.Contains ("settingDescText: Hareket ederken", Device.Command ("screen"));
 
+		Device.Command ("click BackFromSettingsButtonClicked");
+		Device.Command ("click LanguageButtonClicked");
 		Device.Command ("click KoreanButtonClicked");
 		EngineHost.Run (1f);
 		Fresh.Start (data);
 		Assert.Equal (SystemLanguage.Korean, StartupManager.gameLanguage);
-		Device.Command ("click StoryChaptersButtonClicked");
-		Assert.Contains ("chapterNameText: The Farm", Device.Command ("screen"));
+		Device.Command ("click SettingsButtonClicked");
+		Device.Command ("click cameraAutoRotateToggle");
+		Assert.Contains ("settingDescText: The camera", Device.Command ("screen"));
 	}
 
 	[Fact]
@@ -63,6 +70,7 @@ public class StartTests
 		string data = Fresh.Start ();
 		TheGame.instance.akce = 500;
 		TheGame.instance.SaveTheGame (false);
+		Device.Command ("click SettingsButtonClicked");
 		Device.Command ("click ResetButtonClicked");
 		Device.Command ("click ResetCancelButtonClicked");
 		Assert.True (File.Exists (Path.Combine (data, TheGame.saveFileName)));
