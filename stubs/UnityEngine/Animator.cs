@@ -10,11 +10,9 @@ namespace UnityEngine
         struct Pending { public Ev ev; public double due; public bool fromBool; }
 
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
 
         Dictionary<string, bool> bools;
         Dictionary<string, float> floats;
-        Dictionary<string, int> ints;
         Dictionary<int, float> weights;
         List<Ev> events;
         List<Pending> pending;
@@ -29,7 +27,6 @@ namespace UnityEngine
             owner = id;
             bools = new Dictionary<string, bool>();
             floats = new Dictionary<string, float>();
-            ints = new Dictionary<string, int>();
             weights = new Dictionary<int, float>();
             events = events == null ? new List<Ev>() : new List<Ev>(events);
             pending = new List<Pending>();
@@ -38,9 +35,7 @@ namespace UnityEngine
 
         public bool GetBool(string name) { Own(); return bools.TryGetValue(name, out bool v) && v; }
         public float GetFloat(string name) { Own(); return floats.TryGetValue(name, out float v) ? v : 0f; }
-        public int GetInteger(string name) { Own(); return ints.TryGetValue(name, out int v) ? v : 0; }
         public void SetFloat(string name, float value) { bool old = On(name); floats[name] = value; Changed(name, old); }
-        public void SetInteger(string name, int value) { Own(); ints[name] = value; }
         public float GetLayerWeight(int layerIndex) { Own(); return weights.TryGetValue(layerIndex, out float w) ? w : layerIndex == 0 ? 1f : 0f; }
         public void SetLayerWeight(int layerIndex, float weight) { Own(); weights[layerIndex] = weight; }
 

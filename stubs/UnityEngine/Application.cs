@@ -27,7 +27,6 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get; set; } = Language(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
         public static int targetFrameRate { get; set; } = -1;
         public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static string version { get; set; } = "1.0";
 
         public static void Quit() { EngineHost.Quit(); }

@@ -15,8 +15,6 @@ namespace UnityEngine
         public bool useOcclusionCulling { get; set; } = true;
         public float depth { get; set; }
         public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         public static Camera main
         {
@@ -59,9 +57,6 @@ namespace UnityEngine
             float k = orthographic ? 1f : position.z;
             return transform.position + transform.rotation * new Vector3((position.x * 2f - 1f) * h.x * k, (position.y * 2f - 1f) * h.y * k, position.z);
         }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position) =>
-            ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
 
         public Ray ViewportPointToRay(Vector3 position)
         {

@@ -154,8 +154,7 @@ namespace UnityEngine
             {
                 if (co.done) continue;
                 if (!co.owner || !co.owner.go.activeInHierarchy) { co.done = true; continue; }
-                if (Time.frameCount < co.resumeFrame || Time.now < co.waitUntil - 1e-6 || Time.unscaledTime < co.waitUntilReal - 1e-6) continue;
-                if ((co.waitFor != null && !co.waitFor.done) || (co.waitOp != null && !co.waitOp.isDone)) continue;
+                if (Time.frameCount < co.resumeFrame || Time.now < co.waitUntil - 1e-6) continue;
                 Step(co);
             }
             coroutines.RemoveAll(c => c.done);
@@ -163,7 +162,7 @@ namespace UnityEngine
 
         internal static void Step(Coroutine co)
         {
-            co.waitFor = null; co.waitOp = null; co.waitUntil = 0; co.waitUntilReal = 0;
+            co.waitUntil = 0;
             co.resumeFrame = Time.frameCount + 1;
             while (!co.done)
             {
@@ -177,9 +176,6 @@ namespace UnityEngine
                 {
                     case IEnumerator e: co.stack.Push(e); continue;
                     case WaitForSeconds w: co.waitUntil = Time.now + w.seconds; return;
-                    case WaitForSecondsRealtime w: co.waitUntilReal = Time.unscaledTime + w.seconds; return;
-                    case Coroutine c: co.waitFor = c; return;
-                    case AsyncOperation op: co.waitOp = op; return;
                     default: return;
                 }
             }

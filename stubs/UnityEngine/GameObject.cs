@@ -71,9 +71,6 @@ namespace UnityEngine
         {
             if (type == typeof(Transform)) return transform;
             if (type == typeof(RectTransform)) { UseRect(); return transform; }
-            foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             if (c.usesRect) UseRect();
@@ -96,7 +93,7 @@ namespace UnityEngine
                     var ft = f.FieldType;
                     bool listType = ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>);
                     bool plain = ft.IsClass && !ft.IsAbstract && PlainSerializable(ft) && ft.GetConstructor(Type.EmptyTypes) != null;
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsDefined(typeof(NonSerializedAttribute), false) && (ft.IsArray || listType || plain)) list.Add(f);
+                    if (f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute), false) && (ft.IsArray || listType || plain)) list.Add(f);
                 }
                 serialized[type] = fields = list.ToArray();
             }
@@ -181,12 +178,6 @@ namespace UnityEngine
             var r = new List<GameObject>();
             foreach (var go in EngineHost.objects) if (go.tag == tag && go.activeInHierarchy) r.Add(go);
             return r.ToArray();
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            var a = FindGameObjectsWithTag(tag);
-            return a.Length > 0 ? a[0] : null;
         }
 
         public static GameObject Find(string name)

@@ -10,7 +10,6 @@ namespace UnityEngine
         public int fingerId;
         public Vector2 position, deltaPosition;
         public float deltaTime;
-        public int tapCount;
         public TouchPhase phase;
     }
 
@@ -34,8 +33,6 @@ namespace UnityEngine
             public bool Held(T k) { return held.Contains(k); }
             public bool Down(T k) { return down.Contains(k); }
             public bool Up(T k) { return up.Contains(k); }
-            public bool Any { get { return held.Count > 0; } }
-            public bool AnyDown { get { return down.Count > 0; } }
 
             public void Set(T k, bool on)
             {
@@ -66,30 +63,21 @@ namespace UnityEngine
         public static Vector2 mouseScrollDelta { get; set; }
         public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
         public static int touchCount { get { return touchList.Length; } }
-        public static bool anyKey { get { return keys.Any || buttons.Any || mouse.Any; } }
-        public static bool anyKeyDown { get { return keys.AnyDown || buttons.AnyDown || mouse.AnyDown; } }
 
         static bool IsMouse(KeyCode k) { return k >= KeyCode.Mouse0 && k <= KeyCode.Mouse6; }
 
         public static bool GetKey(KeyCode key) { return IsMouse(key) ? mouse.Held(key - KeyCode.Mouse0) : keys.Held(key); }
         public static bool GetKeyDown(KeyCode key) { return IsMouse(key) ? mouse.Down(key - KeyCode.Mouse0) : keys.Down(key); }
-        public static bool GetKeyUp(KeyCode key) { return IsMouse(key) ? mouse.Up(key - KeyCode.Mouse0) : keys.Up(key); }
         public static bool GetButton(string buttonName) { return buttons.Held(buttonName); }
         public static bool GetButtonDown(string buttonName) { return buttons.Down(buttonName); }
-        public static bool GetButtonUp(string buttonName) { return buttons.Up(buttonName); }
         public static bool GetMouseButton(int button) { return mouse.Held(button); }
         public static bool GetMouseButtonDown(int button) { return mouse.Down(button); }
         public static bool GetMouseButtonUp(int button) { return mouse.Up(button); }
         public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
         public static Touch GetTouch(int index) { return touchList[index]; }
 
-        public static void SetKey(KeyCode key, bool down) { if (IsMouse(key)) mouse.Set(key - KeyCode.Mouse0, down); else keys.Set(key, down); }
         public static void PressKey(KeyCode key) { if (IsMouse(key)) mouse.Press(key - KeyCode.Mouse0); else keys.Press(key); }
-        public static void SetButton(string buttonName, bool down) { buttons.Set(buttonName, down); }
         public static void PressButton(string buttonName) { buttons.Press(buttonName); }
-        public static void SetMouseButton(int button, bool down) { mouse.Set(button, down); }
-        public static void PressMouseButton(int button) { mouse.Press(button); }
         public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
         public static void SetTouches(params Touch[] touches) { touchList = touches ?? new Touch[0]; }
 

@@ -14,12 +14,7 @@ namespace UnityEngine.AI
         public bool updateRotation { get; set; } = true;
         public bool updatePosition { get; set; } = true;
         public Vector3 velocity { get; set; }
-        public bool hasPath => hasTarget;
-        public bool pathPending => false;
-        public bool isOnNavMesh => isActiveAndEnabled;
         public Vector3 destination { get => hasTarget ? target : transform.position; set => SetDestination(value); }
-        public float remainingDistance => hasTarget ? Vector3.Distance(transform.position, target) : 0f;
-        public Vector3 nextPosition { get => transform.position; set => transform.position = value; }
 
         public bool SetDestination(Vector3 target)
         {

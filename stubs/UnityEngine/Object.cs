@@ -44,7 +44,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { if (obj) EngineHost.destroys.Add(new KeyValuePair<Object, double>(obj, Time.now + t)); }
-        public static void DestroyImmediate(Object obj) { if (obj) EngineHost.Kill(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {

@@ -29,7 +29,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) => mask.value;
         public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
         public static int NameToLayer(string layerName) => layerName == null ? -1 : Array.IndexOf(names, layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;
@@ -64,12 +63,6 @@ namespace UnityEngine
         }
 
         public float CoreDist2(Vector3 p) => (p - CoreClosest(p)).sqrMagnitude;
-
-        public Vector3 Closest(Vector3 p)
-        {
-            Vector3 k = CoreClosest(p), d = p - k;
-            return d.sqrMagnitude <= r * r ? p : k + d.normalized * r;
-        }
 
         public bool Overlaps(in Shape o)
         {
@@ -170,7 +163,6 @@ namespace UnityEngine
         public bool isTrigger { get; set; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         internal abstract Shape GetShape();
-        public Vector3 ClosestPoint(Vector3 position) => GetShape().Closest(position);
     }
 
     public class BoxCollider : Collider

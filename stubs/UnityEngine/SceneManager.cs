@@ -1,11 +1,6 @@
 // Stand-in for UnityEngine.SceneManagement (the Unity engine isn't here): a load takes effect at the start of the next frame.
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
         public static void LoadScene(string sceneName)
@@ -20,6 +15,5 @@ namespace UnityEngine.SceneManagement
             return EngineHost.pendingOp = new AsyncOperation();
         }
 
-        public static Scene GetActiveScene() { return new Scene { name = EngineHost.sceneName }; }
     }
 }

@@ -37,10 +37,7 @@ namespace UnityEngine.SocialPlatforms
 
 namespace UnityEngine.SocialPlatforms.GameCenter
 {
-    public class GameCenterPlatform
-    {
-        public static void ShowDefaultAchievementCompletionBanner(bool value) { }
-    }
+    public class GameCenterPlatform { }
 }
 
 namespace UnityEngine
@@ -74,11 +71,6 @@ namespace UnityEngine
         public static void ShowLeaderboardUI()
         {
             foreach (var s in scores) Console.WriteLine("leaderboard " + s.Key + ": " + user.userName + " " + s.Value);
-        }
-
-        public static void ShowAchievementsUI()
-        {
-            foreach (var a in achievements) Console.WriteLine("achievement " + a.Key + ": " + a.Value);
         }
 
         internal static void Reset()

@@ -17,8 +17,6 @@ namespace UnityEngine
         public static float deltaTime { get { return inFixed ? fixedDeltaTime : delta; } }
         public static float unscaledTime { get { return (float)unscaled; } }
         public static float unscaledDeltaTime { get { return unscaledDelta; } }
-        public static float realtimeSinceStartup { get { return (float)unscaled; } }
-        public static float fixedTime { get { return (float)fixedNow; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get { return scale; } set { scale = Math.Max(0f, value); } }
         public static int frameCount { get; private set; }

@@ -40,8 +40,6 @@ namespace UnityEngine
 
         public Transform parent { get { return par; } set { SetParent(value, true); } }
         public Transform root { get { var t = this; while (t.par != null) t = t.par; return t; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
@@ -62,12 +60,6 @@ namespace UnityEngine
                 ls = p == null ? ws : Div(ws, p.lossyScale);
             }
             EngineHost.Sync(go);
-        }
-
-        public bool IsChildOf(Transform p)
-        {
-            for (var t = this; t != null; t = t.par) if (ReferenceEquals(t, p)) return true;
-            return false;
         }
 
         public Transform Find(string n)
@@ -95,7 +87,6 @@ namespace UnityEngine
         }
 
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         public void LookAt(Transform target) { LookAt(target.position); }
 

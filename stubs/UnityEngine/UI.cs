@@ -5,24 +5,12 @@ using UnityEngine.Events;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-
-    public class UnityEvent
-    {
-        readonly List<UnityAction> calls = new List<UnityAction>();
-        public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveListener(UnityAction call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
-        public void Invoke() { foreach (var c in calls.ToArray()) c(); }
-    }
 
     public class UnityEvent<T0>
     {
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) c(arg0); }
     }
 }
@@ -39,15 +27,11 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public string text { get; set; } = "";
-        public int fontSize { get; set; } = 14;
-        public TextAnchor alignment { get; set; }
     }
 
     public class Image : Graphic
     {
-        float fill = 1f;
         public Sprite sprite { get; set; }
-        public float fillAmount { get { return fill; } set { fill = Math.Max(0f, Math.Min(1f, value)); } }
     }
 
     public struct ColorBlock
@@ -81,8 +65,6 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
-        public class ButtonClickedEvent : UnityEvent { }
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 
     public class Toggle : Selectable
@@ -91,18 +73,15 @@ namespace UnityEngine.UI
         bool on;
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
         public bool isOn { get { return on; } set { if (on == value) return; on = value; onValueChanged.Invoke(value); } }
-        public void SetIsOnWithoutNotify(bool value) { on = value; }
     }
 
     public class Slider : Selectable
     {
         public class SliderEvent : UnityEvent<float> { }
         float min, max = 1f, val;
-        bool whole;
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
         public float minValue { get { return min; } set { min = value; this.value = val; } }
         public float maxValue { get { return max; } set { max = value; this.value = val; } }
-        public bool wholeNumbers { get { return whole; } set { whole = value; this.value = val; } }
 
         public float value
         {
@@ -110,13 +89,11 @@ namespace UnityEngine.UI
             set
             {
                 float v = Math.Max(min, Math.Min(max, value));
-                if (whole) v = (float)Math.Round(v);
                 if (v == val) return;
                 val = v;
                 onValueChanged.Invoke(v);
             }
         }
 
-        public void SetValueWithoutNotify(float v) { val = Math.Max(min, Math.Min(max, v)); }
     }
 }
