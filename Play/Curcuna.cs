@@ -78,15 +78,15 @@ public static partial class Scenes
 
 		// The HUD: score, time, notification, buttons, the joystick and the pause, exit and time-up panels.
 		Transform hud = Make ("HUD", null, false).transform;
-		mc.crouchButton = Btn ("CrouchButton", hud);
-		mc.reloadButton = Btn ("ReloadButton", hud);
+		mc.crouchButton = Button ("CrouchButton", hud);
+		mc.reloadButton = Button ("ReloadButton", hud);
 		gunner.clipBulletIndicator = Make<Text> ("clipBulletIndicator", mc.reloadButton.transform).gameObject;
 		gunner.extraBulletIndicator = Make<Text> ("extraBulletIndicator", mc.reloadButton.transform).gameObject;
-		mc.dipcikButton = Btn ("DipcikButton", hud);
-		mc.knifeButton = Btn ("KnifeButton", hud);
-		mc.gunButton = Btn ("GunButton", hud);
-		mc.jumpButton = Btn ("JumpButton", hud);
-		mc.pauserButton = Btn ("PauserButton", hud);
+		mc.dipcikButton = Button ("DipcikButton", hud);
+		mc.knifeButton = Button ("KnifeButton", hud);
+		mc.gunButton = Button ("GunButton", hud);
+		mc.jumpButton = Button ("JumpButton", hud);
+		mc.pauserButton = Button ("PauserButton", hud);
 		mc.joystick = Make<Joystick> ("Joystick", hud);
 		Buttons ((mc.pauserMainPanel = Make ("pauserMainPanel", hud)).transform, "ContinueButton", "PauserExitButton");
 		Buttons ((mc.exitSurePanel = Make ("exitSurePanel", hud)).transform, "ExitSureButton", "ExitNotSureButton");

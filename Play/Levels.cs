@@ -82,13 +82,6 @@ public static partial class Scenes
 		return c;
 	}
 
-	static Button Btn(string name, Transform parent)
-	{
-		Button b = Make<Button> (name, parent);
-		b.gameObject.AddComponent<Image> ();
-		return b;
-	}
-
 	static GameObject Template(string name, Transform parent)
 	{
 		return Make (name, parent, false);
@@ -270,24 +263,24 @@ public static partial class Scenes
 		// The HUD: counters, buttons, images, the joystick and the pause panels.
 		Transform hud = Make ("HUD", null, false).transform;
 		Transform panel = (pc.playerControlPanel = Make ("playerControlPanel", hud)).transform;
-		pc.jumpButton = Btn ("JumpButton", panel);
-		pc.crouchButton = Btn ("CrouchButton", panel);
-		pc.sprintButton = Btn ("SprintButton", panel);
-		pc.reloadButton = Btn ("ReloadButton", panel);
+		pc.jumpButton = Button ("JumpButton", panel);
+		pc.crouchButton = Button ("CrouchButton", panel);
+		pc.sprintButton = Button ("SprintButton", panel);
+		pc.reloadButton = Button ("ReloadButton", panel);
 		gunner.clipBulletIndicator = Make<Text> ("clipBulletIndicator", pc.reloadButton.transform).gameObject;
 		gunner.extraBulletIndicator = Make<Text> ("extraBulletIndicator", pc.reloadButton.transform).gameObject;
-		pc.knifeButton = Btn ("KnifeButton", panel);
-		pc.gunButton = Btn ("GunButton", panel);
-		pc.dipcikButton = Btn ("DipcikButton", panel);
-		pc.stabButton = Btn ("StabButton", panel);
-		pc.eyeButton = Btn ("EyeButton", panel);
-		pc.slowButton = Btn ("SlowButton", panel);
-		pc.autoFireButton = Btn ("AutoFireButton", panel);
-		pc.runButton = Btn ("RunButton", panel);
-		pc.walkButton = Btn ("WalkButton", panel);
-		pc.mapButton = Btn ("MapButton", hud);
-		pc.pauserButton = Btn ("PauserButton", hud);
-		pc.goToMissionButton = Btn ("GoToMissionButton", hud);
+		pc.knifeButton = Button ("KnifeButton", panel);
+		pc.gunButton = Button ("GunButton", panel);
+		pc.dipcikButton = Button ("DipcikButton", panel);
+		pc.stabButton = Button ("StabButton", panel);
+		pc.eyeButton = Button ("EyeButton", panel);
+		pc.slowButton = Button ("SlowButton", panel);
+		pc.autoFireButton = Button ("AutoFireButton", panel);
+		pc.runButton = Button ("RunButton", panel);
+		pc.walkButton = Button ("WalkButton", panel);
+		pc.mapButton = Button ("MapButton", hud);
+		pc.pauserButton = Button ("PauserButton", hud);
+		pc.goToMissionButton = Button ("GoToMissionButton", hud);
 		pc.joystick = Make<Joystick> ("Joystick", hud);
 		pc.joystick.gameObject.AddComponent<Image> ();
 		pc.akceText = Make<Text> ("akceText", (pc.akceUI = Make ("akceUI", hud)).transform);

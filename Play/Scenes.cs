@@ -114,7 +114,9 @@ public static partial class Scenes
 
 	static Button Button(string name, Transform parent)
 	{
-		return Make<Button> (name, parent);
+		Button b = Make<Button> (name, parent);
+		b.gameObject.AddComponent<Image> ();
+		return b;
 	}
 
 	static void Buttons(Transform parent, params string[] names)
