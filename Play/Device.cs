@@ -144,7 +144,7 @@ public static class Device
 	{
 		bool wired = false;
 		foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button> (true)) {
-			if (b.name == button) {
+			if (string.Equals (b.name, button, StringComparison.OrdinalIgnoreCase)) {
 				wired = true;
 				if (b.isActiveAndEnabled && b.interactable) {
 					return true;
