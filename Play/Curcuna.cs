@@ -78,23 +78,23 @@ public static partial class Scenes
 
 		// The HUD: score, time, notification, buttons, the joystick and the pause, exit and time-up panels.
 		Transform hud = Make ("HUD", null, false).transform;
-		mc.crouchButton = Button ("CrouchButton", hud);
-		mc.reloadButton = Button ("ReloadButton", hud);
+		mc.crouchButton = Button ("CrouchButton", hud, mc);
+		mc.reloadButton = Button ("ReloadButton", hud, mc);
 		gunner.clipBulletIndicator = Make<Text> ("clipBulletIndicator", mc.reloadButton.transform).gameObject;
 		gunner.extraBulletIndicator = Make<Text> ("extraBulletIndicator", mc.reloadButton.transform).gameObject;
-		mc.dipcikButton = Button ("DipcikButton", hud);
-		mc.knifeButton = Button ("KnifeButton", hud);
-		mc.gunButton = Button ("GunButton", hud);
-		mc.jumpButton = Button ("JumpButton", hud);
-		mc.pauserButton = Button ("PauserButton", hud);
+		mc.dipcikButton = Button ("DipcikButton", hud, mc);
+		mc.knifeButton = Button ("KnifeButton", hud, mc, "KnifeSelectButtonClicked");
+		mc.gunButton = Button ("GunButton", hud, mc, "GunSelectButtonClicked");
+		mc.jumpButton = Button ("JumpButton", hud, player.GetComponent<Mover> ());
+		mc.pauserButton = Button ("PauserButton", hud, mc);
 		mc.joystick = Make<Joystick> ("Joystick", hud);
-		Buttons ((mc.pauserMainPanel = Make ("pauserMainPanel", hud)).transform, "ContinueButton", "PauserExitButton");
-		Buttons ((mc.exitSurePanel = Make ("exitSurePanel", hud)).transform, "ExitSureButton", "ExitNotSureButton");
-		Buttons ((mc.timeUpPanel = Make ("timeUpPanel", hud)).transform, "TimeUpExitButton", "TimeUpLeaderboardButton");
+		Buttons (mc, (mc.pauserMainPanel = Make ("pauserMainPanel", hud)).transform, "ContinueButton", "PauserExitButton");
+		Buttons (mc, (mc.exitSurePanel = Make ("exitSurePanel", hud)).transform, "ExitSureButton", "ExitNotSureButton");
+		Buttons (mc, (mc.timeUpPanel = Make ("timeUpPanel", hud)).transform, "TimeUpExitButton", "TimeUpLeaderboardButton");
 		Transform message = (mc.pauserMessagePanel = Make ("pauserMessagePanel", hud)).transform;
 		mc.pauserMessageText = Make<Text> ("pauserMessageText", message);
 		mc.pauserMessageImage = Make<Image> ("pauserMessageImage", message);
-		Button ("PauserMessageOkayButton", message);
+		Button ("PauserMessageOkayButton", message, mc);
 		hp.healthBarImage = Make<Image> ("healthBar", hud).gameObject;
 		Wire (mc, hud);
 

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.IO;
-using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -102,56 +101,37 @@ public static class Device
 		return sb.ToString ();
 	}
 
+	// Presses a widget on the screen, active and interactable, by its name or by the handler that its scene wires to it.
 	static string Click(string name, string arg)
 	{
-		GameObject widget = Find (name);
-		if (widget && widget.GetComponent<Toggle> ()) {
-			widget.GetComponent<Toggle> ().isOn = !widget.GetComponent<Toggle> ().isOn;
-			EngineHost.Run (SettleSeconds);
-			return string.Empty;
-		}
-		if (widget && widget.GetComponent<Slider> () && arg != null) {
-			widget.GetComponent<Slider> ().value = float.Parse (arg, CultureInfo.InvariantCulture);
-			EngineHost.Run (SettleSeconds);
-			return string.Empty;
-		}
-		if (name.EndsWith ("ButtonClicked") && !OnScreen (name.Substring (0, name.Length - "Clicked".Length))) {
-			return "no " + name.Substring (0, name.Length - "Clicked".Length) + " to press on the screen\n";
-		}
-		foreach (MonoBehaviour mb in UnityEngine.Object.FindObjectsOfType<MonoBehaviour> ()) {
-			if (!mb.isActiveAndEnabled) {
+		foreach (Selectable w in UnityEngine.Object.FindObjectsOfType<Selectable> ()) {
+			string[] call;
+			Scenes.calls.TryGetValue (w, out call);
+			bool byHandler = call != null && call [0] == name && (call [1] == null || call [1] == arg);
+			if (!w.isActiveAndEnabled || !w.interactable || (w.name != name && !byHandler)) {
 				continue;
 			}
-			MethodInfo m = mb.GetType ().GetMethod (name, BindingFlags.Public | BindingFlags.Instance, null, arg == null ? Type.EmptyTypes : new[] { typeof (string) }, null);
-			if (m != null) {
-				try {
-					m.Invoke (mb, arg == null ? null : new object[] { arg });
-				} catch (TargetInvocationException e) {
-					Debug.LogError (e.InnerException);
+			try {
+				if (w is Toggle) {
+					((Toggle)w).isOn = !((Toggle)w).isOn;
+				} else if (w is Slider) {
+					((Slider)w).value = float.Parse (arg ?? "0", CultureInfo.InvariantCulture);
+				} else if (w is InputField) {
+					((InputField)w).text = arg ?? "";
+					((InputField)w).onEndEdit.Invoke (((InputField)w).text);
+				} else {
+					((Button)w).onClick.Invoke ();
 				}
-				if (!HasQuit) {
-					Touch (Vector3.zero); // the finger that pressed the button lifts: the game's touch code sees it too
-				}
-				EngineHost.Run (SettleSeconds);
-				return string.Empty;
+			} catch (Exception e) {
+				Debug.LogError (e.InnerException ?? e);
 			}
-		}
-		return "nothing here does " + name + "\n";
-	}
-
-	// A button that the scene wires by that name can only be pressed while it is shown and enabled.
-	static bool OnScreen(string button)
-	{
-		bool wired = false;
-		foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button> (true)) {
-			if (string.Equals (b.name, button, StringComparison.OrdinalIgnoreCase)) {
-				wired = true;
-				if (b.isActiveAndEnabled && b.interactable) {
-					return true;
-				}
+			if (w is Button && !HasQuit) {
+				Touch (Vector3.zero); // the finger that pressed the button lifts: the game's touch code sees it too
 			}
+			EngineHost.Run (SettleSeconds);
+			return string.Empty;
 		}
-		return !wired;
+		return "nothing to press here: " + name + "\n";
 	}
 
 	static string Tap(string name)

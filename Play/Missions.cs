@@ -253,7 +253,7 @@ public static partial class Scenes
 		StorySceneController story = root.AddComponent<StorySceneController> ();
 		story.nextSceneToLoad = "Scenes/RamiMainScene";
 		story.loadingWheel = Make ("loadingWheel", root.transform, false);
-		Button ("NextButton", Make ("Canvas").transform);
+		Button ("NextButton", Make ("Canvas").transform, story, "LoadTheNextScene");
 		root.SetActive (true);
 	}
 }

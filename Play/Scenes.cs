@@ -13,6 +13,9 @@ public static partial class Scenes
 		{ "Scenes/Curcuna", Curcuna },
 	};
 
+	// What each widget calls, as its scene wires it: the handler's name, and the fixed argument it passes, if any.
+	public static readonly Dictionary<Selectable, string[]> calls = new Dictionary<Selectable, string[]> ();
+
 	public static bool HasBuilder(string name)
 	{
 		return name != null && (builders.ContainsKey (name) || levels.ContainsKey (name) || missionScenes.ContainsKey (name));
@@ -58,7 +61,12 @@ public static partial class Scenes
 			} else if (f.FieldType == typeof (Transform)) {
 				f.SetValue (c, Make (f.Name, parent).transform);
 			} else if (typeof (Component).IsAssignableFrom (f.FieldType) && (f.FieldType.Namespace == "UnityEngine.UI" || f.FieldType == typeof (AudioSource))) {
-				f.SetValue (c, Make (f.Name, parent, !prefab).AddComponent (f.FieldType));
+				Component widget = Make (f.Name, parent, !prefab).AddComponent (f.FieldType);
+				f.SetValue (c, widget);
+				string handler = char.ToUpper (f.Name [0]) + f.Name.Substring (1) + "Clicked";
+				if (widget is Button && c.GetType ().GetMethod (handler) != null) {
+					OnClick ((Button)widget, c, handler);
+				}
 			}
 		}
 	}
@@ -112,17 +120,28 @@ public static partial class Scenes
 		root.SetActive (true);
 	}
 
-	static Button Button(string name, Transform parent)
+	// A button that calls target's handler (NAMEClicked unless named), with its fixed argument if it has one.
+	static Button Button(string name, Transform parent, Component target, string handler = null, string arg = null)
 	{
 		Button b = Make<Button> (name, parent);
 		b.gameObject.AddComponent<Image> ();
+		if (target) {
+			OnClick (b, target, handler ?? name + "Clicked", arg);
+		}
 		return b;
 	}
 
-	static void Buttons(Transform parent, params string[] names)
+	static void OnClick(Button b, Component target, string handler, string arg = null)
+	{
+		MethodInfo m = target.GetType ().GetMethod (handler);
+		b.onClick.AddListener (() => m.Invoke (target, arg == null ? null : new object[] { arg }));
+		calls [b] = new[] { handler, arg };
+	}
+
+	static void Buttons(Component target, Transform parent, params string[] names)
 	{
 		foreach (string n in names) {
-			Button (n, parent);
+			Button (n, parent, target);
 		}
 	}
 
@@ -133,7 +152,7 @@ public static partial class Scenes
 		Transform canvas = Make ("Canvas").transform;
 
 		Transform main = (menu.mainPanel = Make ("mainPanel", canvas)).transform;
-		Buttons (main, "StartButton", "OnlineButton", "SettingsButton", "LanguageButton", "PurchasesButton", "UserButton", "SignOutButton", "SaveToCloudButton", "ExitButton");
+		Buttons (menu, main, "StartButton", "OnlineButton", "SettingsButton", "LanguageButton", "PurchasesButton", "UserButton", "SignOutButton", "SaveToCloudButton", "ExitButton");
 		menu.akceUI = Make ("akceUI", canvas);
 		menu.akceText = Make<Text> ("akceText", menu.akceUI.transform);
 		menu.experUI = Make ("experUI", canvas);
@@ -142,11 +161,11 @@ public static partial class Scenes
 		menu.userButtonText = Make<Text> ("userButtonText", main.Find ("UserButton"));
 
 		Transform modes = (menu.modeSelectionPanel = Make ("modeSelectionPanel", canvas)).transform;
-		Buttons (modes, "OfflineGoButton", "BackFromModeSelectionButton");
+		Buttons (menu, modes, "OfflineGoButton", "BackFromModeSelectionButton");
 		Transform single = (menu.singleModeSelectionPanel = Make ("singleModeSelectionPanel", canvas)).transform;
-		Buttons (single, "StoryButton", "TutorialGoButton", "HuntButton", "SingleModeSelectionBackButton");
+		Buttons (menu, single, "StoryButton", "TutorialGoButton", "HuntButton", "SingleModeSelectionBackButton");
 		Transform story = (menu.storyMainPanel = Make ("storyMainPanel", canvas)).transform;
-		Buttons (story, "StoryContinueButton", "StoryChaptersButton", "StoryMainPanelBackButton");
+		Buttons (menu, story, "StoryContinueButton", "StoryChaptersButton", "StoryMainPanelBackButton");
 
 		Transform chapters = (menu.chaptersPanel = Make ("chaptersPanel", canvas)).transform;
 		menu.chapterNameText = Make<Text> ("chapterNameText", chapters);
@@ -154,13 +173,13 @@ public static partial class Scenes
 		menu.missionsLabelText = Make<Text> ("missionsLabelText", chapters);
 		menu.missionNameText = Make<Text> ("missionNameText", chapters);
 		menu.missionDescText = Make<Text> ("missionDescText", chapters);
-		menu.previousChapterButton = Button ("PreviousChapterButton", chapters);
-		menu.nextChapterButton = Button ("NextChapterButton", chapters);
-		menu.enterChapterButton = Button ("EnterChapterButton", chapters);
-		menu.previousMissionButton = Button ("PreviousMissionButton", chapters);
-		menu.nextMissionButton = Button ("NextMissionButton", chapters);
-		menu.enterMissionButton = Button ("EnterMissionButton", chapters);
-		Button ("ChaptersBackButton", chapters);
+		menu.previousChapterButton = Button ("PreviousChapterButton", chapters, menu);
+		menu.nextChapterButton = Button ("NextChapterButton", chapters, menu);
+		menu.enterChapterButton = Button ("EnterChapterButton", chapters, menu);
+		menu.previousMissionButton = Button ("PreviousMissionButton", chapters, menu);
+		menu.nextMissionButton = Button ("NextMissionButton", chapters, menu);
+		menu.enterMissionButton = Button ("EnterMissionButton", chapters, menu);
+		Button ("ChaptersBackButton", chapters, menu);
 
 		Transform settings = (menu.settingsPanel = Make ("settingsPanel", canvas)).transform;
 		menu.settingDescText = Make<Text> ("settingDescText", settings);
@@ -178,29 +197,30 @@ public static partial class Scenes
 		menu.runWalkToggleToggle = Toggle ("runWalkToggleToggle", settings, menu.RunWalkToggleToggleValueChanged);
 		menu.qualityButtons = new Button[QualitySettings.names.Length];
 		for (int i = 0; i < menu.qualityButtons.Length; i++) {
-			menu.qualityButtons [i] = Button ("Quality" + QualitySettings.names [i] + "Button", settings);
+			menu.qualityButtons [i] = Button ("Quality" + QualitySettings.names [i] + "Button", settings, menu);
 			Make<Text> ("Label", menu.qualityButtons [i].transform);
 		}
-		Buttons (settings, "ResetButton", "BackFromSettingsButton");
+		Buttons (menu, settings, "ResetButton", "BackFromSettingsButton");
 
-		Buttons ((menu.sureToResetPanel = Make ("sureToResetPanel", canvas)).transform, "ResetSureButton", "ResetCancelButton");
-		Buttons ((menu.sureToExitPanel = Make ("sureToExitPanel", canvas)).transform, "SureExitButton", "BackFromExitButton");
-		Buttons ((menu.languagePanel = Make ("languagePanel", canvas)).transform, "EnglishButton", "TurkishButton", "ArabicButton", "ChineseButton", "IndoButton",
+		Buttons (menu, (menu.sureToResetPanel = Make ("sureToResetPanel", canvas)).transform, "ResetSureButton", "ResetCancelButton");
+		Buttons (menu, (menu.sureToExitPanel = Make ("sureToExitPanel", canvas)).transform, "SureExitButton", "BackFromExitButton");
+		Buttons (menu, (menu.languagePanel = Make ("languagePanel", canvas)).transform, "EnglishButton", "TurkishButton", "ArabicButton", "ChineseButton", "IndoButton",
 			"JapaneseButton", "KoreanButton", "PortugueseButton", "RussianButton", "SpanishButton", "LanguageBackButton");
 
 		Transform purchases = (menu.purchasesPanel = Make ("purchasesPanel", canvas)).transform;
 		string[] products = { "zaptiye_iap_full", "zaptiye_iap_autoaim", "zaptiye_iap_exper1", "zaptiye_iap_exper2", "zaptiye_iap_akce1", "zaptiye_iap_akce2" };
 		menu.productButtons = new GameObject[products.Length];
 		for (int i = 0; i < products.Length; i++) {
-			menu.productButtons [i] = Button (products [i], purchases).gameObject;
+			menu.productButtons [i] = Button (products [i], purchases, menu, "ProductButtonClicked", products [i]).gameObject;
 		}
 		menu.productDescText = Make<Text> ("productDescText", purchases);
-		menu.buyButtonIAP = Button ("BuyButtonIAP", purchases);
-		menu.autoAimTryButton = Button ("AutoAimTryButton", purchases);
-		Buttons (purchases, "RestorePurchases", "BackFromPurchasesButton");
+		menu.buyButtonIAP = Button ("BuyButtonIAP", purchases, menu, "BuyButtonIAPClicked");
+		menu.autoAimTryButton = Button ("AutoAimTryButton", purchases, menu);
+		Button ("RestorePurchases", purchases, menu, "RestorePurchases");
+		Buttons (menu, purchases, "BackFromPurchasesButton");
 
-		Buttons ((menu.quickMatchPanel = Make ("quickMatchPanel", canvas)).transform, "GoToOnlineBattleButton", "QuickMatchBackButton");
-		Buttons ((menu.matchWaitingPanel = Make ("matchWaitingPanel", canvas)).transform, "MatchWaitingExitButton");
+		Buttons (menu, (menu.quickMatchPanel = Make ("quickMatchPanel", canvas)).transform, "GoToOnlineBattleButton", "QuickMatchBackButton");
+		Buttons (menu, (menu.matchWaitingPanel = Make ("matchWaitingPanel", canvas)).transform, "MatchWaitingExitButton");
 		menu.loadingWheel = Make ("loadingWheel", canvas);
 		menu.bgMusicSource = Make<AudioSource> ("bgMusicSource", root.transform);
 		Wire (menu, canvas);
@@ -213,6 +233,7 @@ public static partial class Scenes
 		s.minValue = min;
 		s.maxValue = max;
 		s.onValueChanged.AddListener (v => changed ());
+		calls [s] = new[] { changed.Method.Name, null };
 		return s;
 	}
 
@@ -220,6 +241,7 @@ public static partial class Scenes
 	{
 		Toggle t = Make<Toggle> (name, parent);
 		t.onValueChanged.AddListener (v => changed ());
+		calls [t] = new[] { changed.Method.Name, null };
 		return t;
 	}
 }

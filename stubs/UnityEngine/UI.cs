@@ -1,11 +1,19 @@
-// Stand-in for UnityEngine.UI and UnityEngine.Events (the Unity engine isn't here): widget values and their change events.
+// Stand-in for UnityEngine.UI and UnityEngine.Events (the Unity engine isn't here): widget values, clicks, typed text and their events.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
 
 namespace UnityEngine.Events
 {
+    public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
+
+    public class UnityEvent
+    {
+        readonly List<UnityAction> calls = new List<UnityAction>();
+        public void AddListener(UnityAction call) { calls.Add(call); }
+        public void Invoke() { foreach (var c in calls.ToArray()) c(); }
+    }
 
     public class UnityEvent<T0>
     {
@@ -65,6 +73,16 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
+        public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+    }
+
+    public class InputField : Selectable
+    {
+        public class SubmitEvent : UnityEvent<string> { }
+        public Text textComponent { get; set; }
+        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+        public string text { get { return textComponent.text; } set { textComponent.text = value; } }
     }
 
     public class Toggle : Selectable

@@ -205,6 +205,13 @@ public class MenuTests
 		Assert.Equal (1, StartupManager.savesDoneToCloud);
 	}
 
+	// A level's exit shows the interstitial, as the game does.
+	static void ExitALevel()
+	{
+		Click ("StartButtonClicked", "PauserButtonClicked", "PauserExitButtonClicked", "ExitSureButtonClicked");
+		EngineHost.Run (1f);
+	}
+
 	[Fact]
 	public void InterstitialsShowInTheFreeGameNoMoreOftenThanTheirInterval()
 	{
@@ -213,23 +220,24 @@ public class MenuTests
 			string data = Fresh.Start ();
 			Monetization.shownCount = 0;
 			AdColony.Ads.shownCount = 0;
-			Click ("ShowSingleInterstitial");
+			ExitALevel ();
 			EngineHost.Run (250f);
-			Click ("ShowSingleInterstitial", "ShowSingleInterstitial");
+			ExitALevel ();
+			ExitALevel ();
 			Assert.Equal (1, Monetization.shownCount + AdColony.Ads.shownCount);
 			EngineHost.Run (250f);
-			Click ("ShowSingleInterstitial");
+			ExitALevel ();
 			Assert.Equal (2, Monetization.shownCount + AdColony.Ads.shownCount);
 
 			UnityPurchasing.SetOwned ("zaptiye_iap_full");
 			Fresh.Start (data);
 			EngineHost.Run (250f);
-			Click ("ShowSingleInterstitial");
+			ExitALevel ();
 			Fresh.Setup ();
 			Application.platform = RuntimePlatform.IPhonePlayer;
 			Device.Start ();
 			EngineHost.Run (250f);
-			Click ("ShowSingleInterstitial");
+			ExitALevel ();
 			Assert.Equal (2, Monetization.shownCount + AdColony.Ads.shownCount);
 		} finally {
 			UnityPurchasing.ClearOwned ();

@@ -245,12 +245,11 @@ public class PlayerTests
 		Assert.Equal (0.3f, Saved ().lastHealthRatio, 3);
 	}
 
-	// A line typed into the console's field (the text of its InputField, consoleText) while paused; ending the edit sends it on.
+	// A line typed into the console's field while paused; ending the edit sends it on.
 	static void Type(string line)
 	{
 		Device.Command ("click PauserButtonClicked");
-		TPSGameController.instance.consoleText.text = line;
-		Device.Command ("click ConsoleStringEntered " + line);
+		Device.Command ("click ConsoleField " + line);
 	}
 
 	[Fact]
