@@ -98,4 +98,16 @@ public class StartTests
 		Device.Command ("click SureExitButtonClicked");
 		Assert.True (Device.HasQuit);
 	}
+
+	[Fact]
+	public void OnlyAWidgetOnTheScreenCanBePressed()
+	{
+		Fresh.Start ();
+		Assert.StartsWith ("nothing to press", Device.Command ("click ProductHasReceipt zaptiye_iap_full"));
+		Assert.StartsWith ("nothing to press", Device.Command ("click zaptiye_iap_full"));
+		Assert.False (TheGame.instance.isFullVersionPurchased);
+		Device.Command ("click PurchasesButton");
+		Device.Command ("click zaptiye_iap_full");
+		Assert.Contains ("productDescText: zaptiye_iap_full", Device.Command ("screen"));
+	}
 }
