@@ -26,8 +26,6 @@ namespace UnityEngine
         public static string streamingAssetsPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static SystemLanguage systemLanguage { get; set; } = Language(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isEditor { get { return false; } }
-        public static string version { get; set; } = "1.0";
 
         public static void Quit() { EngineHost.Quit(); }
 

@@ -13,7 +13,6 @@ namespace UnityEngine
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
         public bool useOcclusionCulling { get; set; } = true;
-        public float depth { get; set; }
         public float aspect => (float)Screen.width / Screen.height;
 
         public static Camera main

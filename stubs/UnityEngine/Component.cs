@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine's Component, Behaviour and MonoBehaviour (the Unity engine isn't here): written from the game's calls.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -18,15 +17,11 @@ namespace UnityEngine
         internal virtual void EngineFixedUpdate(float dt) { }
         internal virtual void EngineUpdate(float dt) { }
 
-        public bool CompareTag(string t) { return go.tag == t; }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>(bool includeInactive = false) { return go.GetComponentInParent<T>(includeInactive); }
-        public void SendMessage(string methodName) { go.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -46,30 +41,11 @@ namespace UnityEngine
     {
         internal bool started;
 
-        public static void print(object message) { Debug.Log(message); }
-
         public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
 
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, name = methodName, due = Time.now + time, rate = repeatRate });
-        }
-
-        public void CancelInvoke() { CancelInvoke(null); }
-
-        public void CancelInvoke(string methodName)
-        {
-            foreach (var i in EngineHost.invokes)
-                if (ReferenceEquals(i.owner, this) && (methodName == null || i.name == methodName)) i.dead = true;
-        }
-
-        public bool IsInvoking() { return IsInvoking(null); }
-
-        public bool IsInvoking(string methodName)
-        {
-            foreach (var i in EngineHost.invokes)
-                if (!i.dead && ReferenceEquals(i.owner, this) && (methodName == null || i.name == methodName)) return true;
-            return false;
         }
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -84,14 +60,6 @@ namespace UnityEngine
             EngineHost.coroutines.Add(co);
             EngineHost.Step(co);
             return co;
-        }
-
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in EngineHost.coroutines)
-                if (ReferenceEquals(co.owner, this) && co.stack.Count > 0 && co.stack.ToArray()[co.stack.Count - 1] == routine) co.done = true;
         }
 
         public void StopAllCoroutines()

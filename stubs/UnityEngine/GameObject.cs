@@ -15,19 +15,12 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             objName = name;
             EngineHost.objects.Add(this);
             transform = new Transform();
             Attach(transform);
-        }
-
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var t in components) AddComponent(t);
         }
 
         public GameObject gameObject { get { return this; } }
@@ -40,8 +33,6 @@ namespace UnityEngine
             activeSelfValue = value;
             EngineHost.Sync(this);
         }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         internal void Attach(Component c)
         {
@@ -113,12 +104,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type)
-        {
-            foreach (var c in comps) if (type.IsInstanceOfType(c)) return c;
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             var r = new List<T>();
@@ -157,7 +142,6 @@ namespace UnityEngine
         }
 
         public void SendMessage(string methodName) { EngineSendMessage(this, methodName, null); }
-        public void SendMessage(string methodName, object value) { EngineSendMessage(this, methodName, value); }
 
         internal static void EngineSendMessage(GameObject go, string method, object arg)
         {
@@ -178,12 +162,6 @@ namespace UnityEngine
             var r = new List<GameObject>();
             foreach (var go in EngineHost.objects) if (go.tag == tag && go.activeInHierarchy) r.Add(go);
             return r.ToArray();
-        }
-
-        public static GameObject Find(string name)
-        {
-            foreach (var go in EngineHost.objects) if (go.objName == name && go.activeInHierarchy) return go;
-            return null;
         }
     }
 }

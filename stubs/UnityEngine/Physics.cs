@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1 }
 
     public struct RaycastHit
     {
@@ -13,7 +13,6 @@ namespace UnityEngine
         public float distance { get; set; }
         public Collider collider { get; internal set; }
         public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public struct LayerMask
@@ -25,9 +24,6 @@ namespace UnityEngine
                 "WallsLayer", "BulletTargetLayer", "EnemyBodiesLayer", "PlayerLayer", "FingerTargetLayer", "SamanLayer" };
             Array.Copy(fixedNames, names, fixedNames.Length);
         }
-        public int value { get; set; }
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
         public static int NameToLayer(string layerName) => layerName == null ? -1 : Array.IndexOf(names, layerName);
         public static int GetMask(params string[] layerNames)
         {
@@ -245,7 +241,7 @@ namespace UnityEngine
                 // Cast from a little above the old place, so that a body set just below a surface still lands on it.
                 Vector3 o = from + Vector3.up * Lift, seg = to - o;
                 float len = seg.magnitude;
-                if (len > 1e-6f && Physics.Cast(o, seg / len, len + Skin, ~(1 << gameObject.layer), this, out RaycastHit hit, null))
+                if (len > 1e-6f && Physics.Cast(o, seg / len, len + Skin, ~(1 << gameObject.layer), this, out RaycastHit hit))
                 {
                     float under = Skin - Vector3.Dot(to - hit.point, hit.normal);
                     if (under > 0f) to += hit.normal * under;
@@ -264,7 +260,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2, DefaultRaycastLayers = ~IgnoreRaycastLayer, AllLayers = ~0;
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
-        public static bool queriesHitTriggers { get; set; } = true;
         static Dictionary<long, (Collider, Collider)> pairs = new Dictionary<long, (Collider, Collider)>();
 
         static List<Collider> Live(int mask)
@@ -283,7 +278,7 @@ namespace UnityEngine
         }
 
         // Casts against the live colliders in mask; self (a falling body) skips its own colliders and triggers.
-        internal static bool Cast(Vector3 origin, Vector3 dir, float maxDistance, int mask, Rigidbody self, out RaycastHit hit, List<RaycastHit> all)
+        internal static bool Cast(Vector3 origin, Vector3 dir, float maxDistance, int mask, Rigidbody self, out RaycastHit hit)
         {
             hit = default;
             bool found = false;
@@ -291,7 +286,7 @@ namespace UnityEngine
             dir = dir.normalized;
             foreach (var c in Live(mask))
             {
-                if ((c.isTrigger && (self != null || !queriesHitTriggers)) || (self != null && Under(c.transform, self.transform))) continue;
+                if ((c.isTrigger && self != null) || (self != null && Under(c.transform, self.transform))) continue;
                 Shape s = c.GetShape();
                 Vector3 v = s.c - origin;
                 float tc = Mathf.Clamp(Vector3.Dot(v, dir), 0f, maxDistance);
@@ -299,37 +294,24 @@ namespace UnityEngine
                 float t = s.Ray(origin, dir, out Vector3 n);
                 if (t < 0f || t > maxDistance) continue;
                 var h = new RaycastHit { point = origin + dir * t, normal = n, distance = t, collider = c };
-                all?.Add(h);
                 if (!found || t < hit.distance) { hit = h; found = true; }
             }
             return found;
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
-            Cast(origin, direction, maxDistance, layerMask, null, out _, null);
+            Cast(origin, direction, maxDistance, layerMask, null, out _);
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
-            Cast(origin, direction, maxDistance, layerMask, null, out hitInfo, null);
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
-            Cast(ray.origin, ray.direction, maxDistance, layerMask, null, out _, null);
+            Cast(origin, direction, maxDistance, layerMask, null, out hitInfo);
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
-            Cast(ray.origin, ray.direction, maxDistance, layerMask, null, out hitInfo, null);
-
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            var all = new List<RaycastHit>();
-            Cast(origin, direction, maxDistance, layerMask, null, out _, all);
-            all.Sort((x, y) => x.distance.CompareTo(y.distance));
-            return all.ToArray();
-        }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
-            RaycastAll(ray.origin, ray.direction, maxDistance, layerMask);
+            Cast(ray.origin, ray.direction, maxDistance, layerMask, null, out hitInfo);
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
         {
             Shape sphere = Shape.Capsule(position, position, radius);
             var found = new List<Collider>();
             foreach (var c in Live(layerMask))
-                if ((queriesHitTriggers || !c.isTrigger) && sphere.Overlaps(c.GetShape())) found.Add(c);
+                if (sphere.Overlaps(c.GetShape())) found.Add(c);
             return found.ToArray();
         }
 

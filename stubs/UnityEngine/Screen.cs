@@ -25,7 +25,7 @@ namespace UnityEngine
 
     public static class SleepTimeout
     {
-        public const int NeverSleep = -1, SystemSetting = -2;
+        public const int SystemSetting = -2;
     }
 
     public static class QualitySettings
@@ -50,7 +50,7 @@ namespace UnityEngine
         }
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum CursorLockMode { None, Locked }
 
     public static class Cursor
     {

@@ -8,24 +8,19 @@ namespace UnityEngine.SocialPlatforms
     public interface IUserProfile
     {
         string userName { get; }
-        string id { get; }
     }
 
     public interface ILocalUser : IUserProfile
     {
         bool authenticated { get; }
-        void Authenticate(Action<bool> callback);
         void Authenticate(Action<bool, string> callback);
     }
 
     public class LocalUser : ILocalUser
     {
         public string userName { get; set; } = Environment.UserName;
-        public string id { get; set; } = "local:" + Environment.UserName;
         public bool authenticated { get; set; }
         public bool canSignIn { get; set; } = true;
-
-        public void Authenticate(Action<bool> callback) { Authenticate((ok, message) => { if (callback != null) callback(ok); }); }
 
         public void Authenticate(Action<bool, string> callback)
         {

@@ -31,7 +31,6 @@ namespace UnityEngine
             set { lr = par == null ? value : Quaternion.Inverse(par.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return par == null ? ls : Mul(par.lossyScale, ls); } }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
@@ -86,10 +85,6 @@ namespace UnityEngine
             return Div(Quaternion.Inverse(lr) * (q - lp), ls);
         }
 
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-
-        public void LookAt(Transform target) { LookAt(target.position); }
-
         public void LookAt(Vector3 worldPosition)
         {
             var d = worldPosition - position;
@@ -97,10 +92,6 @@ namespace UnityEngine
         }
 
         public void Rotate(Vector3 eulers) { lr = lr * Quaternion.Euler(eulers); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void Rotate(Vector3 axis, float angle) { lr = lr * Quaternion.AngleAxis(angle, axis); }
-        public void Translate(Vector3 translation) { position = position + TransformDirection(translation); }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 
         static Vector3 Mul(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
         static Vector3 Div(Vector3 a, Vector3 b) { return new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z); }
