@@ -66,6 +66,7 @@ namespace UnityEngine
 
         public static void Frame()
         {
+            KillDue();
             if (pendingScene != null)
             {
                 string n = pendingScene;
@@ -100,11 +101,17 @@ namespace UnityEngine
             RunCoroutines();
             Builtins(false, Time.deltaTime);
             Each(Msg.LateUpdate);
+            KillDue();
+            Compact();
+            Input.EndFrame();
+        }
+
+        // Also first in a frame: a Destroy asked for between frames (by a touch) is done before the next scene or Start, as in Unity.
+        static void KillDue()
+        {
             var due = destroys.FindAll(d => d.Value <= Time.now + 1e-6);
             destroys.RemoveAll(d => d.Value <= Time.now + 1e-6);
             foreach (var d in due) Kill(d.Key);
-            Compact();
-            Input.EndFrame();
         }
 
         static void Each(Msg message)

@@ -81,6 +81,7 @@ public class StartTests
 		EngineHost.Run (1f);
 		Assert.Equal ("Scenes/MainMenuScene", EngineHost.sceneName);
 		Assert.Equal (0, TheGame.instance.akce);
+		Assert.True (SceneLoader.instance);
 		Fresh.Start (data);
 		Assert.Equal (0, TheGame.instance.akce);
 	}
