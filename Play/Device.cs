@@ -16,7 +16,6 @@ public static class Device
 	public static void Setup(string dataDir)
 	{
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
-		CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.InvariantCulture;
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		EngineHost.Reset ();
 		Application.platform = RuntimePlatform.Android;

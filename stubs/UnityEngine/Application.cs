@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Application (the Unity engine isn't here): platform, paths and language, settable by the host.
+// Stand-in for UnityEngine's Application (the Unity engine isn't here): platform and paths, settable by the host; the language, the machine's.
 using System;
 using System.Globalization;
 using System.IO;
@@ -24,7 +24,7 @@ namespace UnityEngine
         public static string persistentDataPath { get; set; } =
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "Zaptiye");
         public static string streamingAssetsPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static SystemLanguage systemLanguage { get; set; } = Language(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
+        public static SystemLanguage systemLanguage { get { return Language(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName); } }
         public static int targetFrameRate { get; set; } = -1;
         public static bool isEditor { get { return false; } }
         public static string version { get; set; } = "1.0";

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -22,6 +23,20 @@ public class StartTests
 		Device.Command ("click SettingsButtonClicked");
 		Device.Command ("click showFPSToggle");
 		Assert.Contains ("settingDescText: Ekranda kare hızını", Device.Command ("screen"));
+	}
+
+	[Fact]
+	public void AFirstOpeningIsInTheMachinesLanguage()
+	{
+		CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo ("tr-TR");
+		try {
+			Fresh.Start ();
+			Device.Command ("click SettingsButtonClicked");
+			Device.Command ("click showFPSToggle");
+			Assert.Contains ("settingDescText: Ekranda kare hızını", Device.Command ("screen"));
+		} finally {
+			CultureInfo.DefaultThreadCurrentUICulture = null;
+		}
 	}
 
 	[Fact]
