@@ -1,5 +1,5 @@
-// Stand-in for the Google Play Games plugin's saved games (GooglePlayGames, .BasicApi, .BasicApi.SavedGame): a plain stand-in written from TheGame's calls.
-// The signed-in user's saved games are files in a folder under Application.persistentDataPath; the picker picks the first saved game, or a new one when there is none.
+// Stand-in for the Google Play Games plugin's saved games and sign-out (GooglePlayGames, .BasicApi, .BasicApi.SavedGame): a plain stand-in written from TheGame's and GPGController's calls.
+// The signed-in user's saved games are files in a folder under Application.persistentDataPath; the picker picks the first saved game, or a new one when there is none. Signing out signs Social's local user out.
 using System;
 using System.IO;
 using GooglePlayGames.BasicApi;
@@ -41,6 +41,8 @@ namespace GooglePlayGames
 
         public SavedGameClient SavedGame { get; } = new SavedGameClient();
         public RealTimeClient RealTime { get; } = new RealTimeClient();
+
+        public void SignOut() { Social.SignOut(); }
     }
 
     public class SavedGameClient

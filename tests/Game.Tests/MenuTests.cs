@@ -157,7 +157,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void UserButtonSignsInAndShowsTheNameAndSignOutClearsTheFlag()
+	public void UserButtonSignsInAndShowsTheNameAndSignOutSignsOut()
 	{
 		Fresh.Setup ();
 		LocalUser user = (LocalUser)Social.localUser;
@@ -172,6 +172,9 @@ public class MenuTests
 		Assert.True (GPGController.instance.isUserAuthenticatedByGPG);
 		Click ("SignOutButtonClicked");
 		Assert.False (GPGController.instance.isUserAuthenticatedByGPG);
+		Click ("OnlineButtonClicked");
+		Assert.DoesNotContain ("GoToOnlineBattleButton", Screen ());
+		Assert.True (GPGController.instance.isUserAuthenticatedByGPG);
 	}
 
 	[Fact]

@@ -131,6 +131,7 @@ public class GPGController : MonoBehaviour, GooglePlayGames.BasicApi.Multiplayer
 	public void CallSignOutFromGPG()
 	{
 		Debug.Log ("Calling SignOut to GPG");
+		GooglePlayGames.PlayGamesPlatform.Instance.SignOut ();
 		isUserAuthenticatedByGPG = false;
 	}
 
