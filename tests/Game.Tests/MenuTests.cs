@@ -178,6 +178,16 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void LeavingTheSearchLeavesTheRoom()
+	{
+		Fresh.Start ();
+		Click ("OnlineButtonClicked", "GoToOnlineBattleButtonClicked", "MatchWaitingExitButtonClicked");
+		EngineHost.Run (3f);
+		Assert.Equal ("Scenes/MainMenuScene", EngineHost.sceneName);
+		Assert.Contains ("GoToOnlineBattleButton", Screen ());
+	}
+
+	[Fact]
 	public void CloudSaveKeepsTheProgressAndSignInLoadsItWhenItIsAhead()
 	{
 		string data = Fresh.Start ();

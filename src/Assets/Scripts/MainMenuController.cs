@@ -1174,6 +1174,7 @@ public class MainMenuController : MonoBehaviour
 		if (GPGController.instance) {
 			GPGController.instance.showingWaitingRoom = false;
 		}
+		GooglePlayGames.PlayGamesPlatform.Instance.RealTime.LeaveRoom ();
 	}
 
 	public void MusicVolumeChanged()
