@@ -7,7 +7,7 @@ using Xunit;
 
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
-// A fresh start of Play for each test: the game's statics as a new process has them, a new save folder.
+// A fresh start of Play for each test: the game's statics as a new process has them, a new save folder (where its room clients meet).
 public static class Fresh
 {
 	static readonly List<KeyValuePair<FieldInfo, object>> initialStatics = new List<KeyValuePair<FieldInfo, object>> ();
@@ -38,6 +38,7 @@ public static class Fresh
 		}
 		dataDir = dataDir ?? NewDataDir ();
 		Device.Setup (dataDir);
+		GooglePlayGames.RealTimeClient.folder = Path.Combine (dataDir, "rooms");
 		return dataDir;
 	}
 

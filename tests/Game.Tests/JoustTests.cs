@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -13,30 +14,55 @@ public class JoustTests
 {
 	static RealTimeClient Room { get { return PlayGamesPlatform.Instance.RealTime; } }
 	static MultiplayerCharacter Me { get { return MultiplayerCharacter.instance; } }
+	static string MyId { get { return Room.GetSelf ().ParticipantId; } }
 	static Hittable MyHealth { get { return Me.GetComponent<Hittable> (); } }
 	static MultiGunner MyGun { get { return Me.GetComponent<MultiGunner> (); } }
 
-	// From the main menu into a round, with an opponent (a test's participant) when named.
-	static Participant Round(string opponentId = null)
+	// Another Play's room client, met through the rooms folder: a quick game for one to seven opponents; what it receives is kept.
+	class Rival : RealTimeMultiplayerListener
 	{
-		Fresh.Start ();
-		Participant p = opponentId == null ? null : Room.AddParticipant (opponentId, "Rival");
-		Device.Command ("click OnlineButtonClicked");
-		Device.Command ("click GoToOnlineBattleButtonClicked");
-		EngineHost.Run (3f);
-		return p;
+		public readonly RealTimeClient client = new RealTimeClient ();
+		public readonly List<string> got = new List<string> ();
+		public string Id { get { return client.GetSelf ().ParticipantId; } }
+		public Rival () { client.CreateQuickGame (1, 7, 0, this); }
+		public void OnRoomSetupProgress(float percent) { }
+		public void OnRoomConnected(bool success) { }
+		public void OnLeftRoom() { }
+		public void OnPeersConnected(string[] participantIds) { }
+		public void OnPeersDisconnected(string[] participantIds) { }
+		public void OnRealTimeMessageReceived(bool isReliable, string senderId, byte[] data) { got.Add (Encoding.UTF8.GetString (data)); }
 	}
 
-	static void Send(Participant p, string message, float seconds = 0.1f)
+	// The main menu's settings: one opponent is enough.
+	static void OneOpponentEnough()
 	{
-		p.SendMessageToAll (true, Encoding.UTF8.GetBytes (message));
+		Device.Command ("click SettingsButtonClicked");
+		Device.Command ("click minEnemiesSlider 1");
+		Device.Command ("click BackFromSettingsButtonClicked");
+	}
+
+	// From the main menu into a round against a rival.
+	static Rival Round()
+	{
+		Fresh.Start ();
+		OneOpponentEnough ();
+		Rival r = new Rival ();
+		Device.Command ("click OnlineButtonClicked");
+		Device.Command ("click GoToOnlineBattleButtonClicked");
+		EngineHost.Run (2f);
+		return r;
+	}
+
+	static void Send(Rival p, string message, float seconds = 0.1f)
+	{
+		p.client.SendMessageToAll (true, Encoding.UTF8.GetBytes (message));
 		EngineHost.Run (seconds);
 	}
 
-	static string[] Got(Participant p)
+	static string[] Got(Rival p)
 	{
-		string[] got = p.received.Select (b => Encoding.UTF8.GetString (b)).ToArray ();
-		p.received.Clear ();
+		string[] got = p.got.ToArray ();
+		p.got.Clear ();
 		return got;
 	}
 
@@ -63,25 +89,33 @@ public class JoustTests
 	}
 
 	[Fact]
-	public void TheMenuSignsInSearchesAndTheConnectedRoomStartsTheRound()
+	public void TheMenuSignsInSearchesAndTheRoomStartsTheRoundOnceAnotherClientJoins()
 	{
 		Fresh.Start ();
 		((LocalUser)Social.localUser).authenticated = false;
 		Device.Command ("click OnlineButtonClicked");
 		Assert.True (Social.localUser.authenticated);
 		Assert.DoesNotContain ("GoToOnlineBattleButton", Device.Command ("screen"));
+		OneOpponentEnough ();
 		Device.Command ("click OnlineButtonClicked");
 		Assert.Contains ("GoToOnlineBattleButton", Device.Command ("screen"));
 		Device.Command ("click GoToOnlineBattleButtonClicked");
 		Assert.Contains ("MatchWaitingExitButton", Device.Command ("screen"));
-		EngineHost.Run (1.5f);
+		EngineHost.Run (5f);
+		Assert.Equal ("Scenes/MainMenuScene", EngineHost.sceneName);
+		Rival rival = new Rival ();
+		EngineHost.Run (0.5f);
 		Assert.Equal ("Scenes/Curcuna", EngineHost.sceneName);
 		Assert.True (GPGController.instance.isRoomConnected);
-		Assert.Equal ("p_local", Room.GetConnectedParticipants ().Single ().ParticipantId);
+		string[] ids = Room.GetConnectedParticipants ().Select (p => p.ParticipantId).ToArray ();
+		Assert.Equal (ids, rival.client.GetConnectedParticipants ().Select (p => p.ParticipantId));
+		Assert.Equal (new[] { MyId, rival.Id }.OrderBy (i => i, StringComparer.Ordinal), ids);
+		Assert.NotEqual (MyId, rival.Id);
+		Assert.Equal (Social.localUser.userName, Room.GetParticipant (rival.Id).DisplayName);
 	}
 
 	[Fact]
-	public void TheMapsWaitingRoomShowsTheLobbyRetriesAFailedRoomWithFewerOpponentsAndStartsTheRound()
+	public void TheMapsWaitingRoomShowsTheLobbyAndSearchesAgainWithFewerOpponentsUntilItMeetsARival()
 	{
 		string data = Fresh.Start ();
 		TheGame.instance.addToCompletedScenes ("Scenes/TutorialScene");
@@ -92,7 +126,6 @@ public class JoustTests
 		Text lobby = TPSGameController.thePlayer.subtitleText, notice = TPSGameController.thePlayer.notificationText;
 		TPSGameController.thePlayer.transform.position = Scenes.OnlineStarterPlace;
 		EngineHost.Run (0.5f);
-		Room.FailNextRoom ();
 		Device.Command ("click GoToMissionButtonClicked");
 		Assert.StartsWith ("Searching for opponents.", notice.text);
 		Assert.NotNull (WaitingRoomController.instance);
@@ -100,14 +133,13 @@ public class JoustTests
 		Assert.Equal ("Connecting to the server...", lobby.text);
 		EngineHost.Run (1.6f);
 		Assert.Equal ("Connected. Looking for players (7) ...", lobby.text);
-		EngineHost.Run (0.5f);
-		Assert.Equal ("Setting up the room (60%)", lobby.text);
-		EngineHost.Run (0.5f);
-		Assert.Equal ("Could not join the room. Trying again...", lobby.text);
-		Until (() => lobby.text != "Could not join the room. Trying again...", 12);
+		new Rival ();
+		Until (() => lobby.text != "Connected. Looking for players (7) ...", 61);
+		Assert.Equal ("You left the room.", lobby.text);
+		EngineHost.Run (1.1f);
 		Assert.Equal ("Connected. Looking for players (6) ...", lobby.text);
-		Assert.Equal (6, SceneLoader.instance.enemiesToSearchForMulti);
-		Until (() => EngineHost.sceneName == "Scenes/Curcuna", 2);
+		Until (() => EngineHost.sceneName == "Scenes/Curcuna", 310);
+		Assert.Equal (1, SceneLoader.instance.enemiesToSearchForMulti);
 		Assert.Equal ("Match found. Starting...", notice.text);
 		EngineHost.Run (5f);
 		Assert.Null (WaitingRoomController.instance);
@@ -116,8 +148,8 @@ public class JoustTests
 	[Fact]
 	public void TheRoundSpawnsAtItsPlaceMovesCrouchesSendsStatusAndEndsWithTheScoreAndTheMap()
 	{
-		Participant rival = Round ("p_a");
-		Assert.Equal ("(-20.00, 0.00, 0.00)", Me.transform.position.ToString ());
+		Rival rival = Round ();
+		Assert.Contains (Me.transform.position.ToString (), UnityEngine.Object.FindObjectsOfType<PlayerSpawnPoint> ().Select (p => p.transform.position.ToString ()));
 		Got (rival);
 		Device.Command ("axis Vertical 1");
 		EngineHost.Run (1f);
@@ -152,10 +184,10 @@ public class JoustTests
 	[Fact]
 	public void AnOpponentsAvatarMovesShootsHurtsAndKillsAndIsShotDownAndLeaves()
 	{
-		Participant rival = Round ("p_x");
+		Rival rival = Round ();
 		Send (rival, "S$300$0$-1500$V");
 		PlayerAvatar av = Avatar ();
-		Assert.Equal ("Yeniçeri", av.name);
+		Assert.Equal (rival.Id, av.playerID);
 		Send (rival, "S$300$0$-1300$V", 1f);
 		Assert.True (Vector3.Distance (new Vector3 (3, 0, -13), av.transform.position) < 0.15f);
 		Send (rival, "R");
@@ -178,24 +210,24 @@ public class JoustTests
 		EngineHost.Run (0.2f);
 		Assert.True (av.isDead);
 		Assert.Equal (1, Me.score);
-		Assert.Equal ("Yeniçeri down!", Notice ());
+		Assert.Equal (av.name + " down!", Notice ());
 		string[] sent = Got (rival).Where (m => !m.StartsWith ("S$")).ToArray ();
 		Assert.Equal (4, sent.Length);
 		Assert.Matches (@"^T(\$-?\d+){3}$", sent [0]);
-		Assert.Matches (@"^H(\$-?\d+){3}\$p_x\$\d+$", sent [1]);
+		Assert.Matches (@"^H(\$-?\d+){3}\$" + rival.Id + @"\$\d+$", sent [1]);
 
 		EngineHost.Run (2f);
 		Send (rival, "S$300$0$-1300$V");
 		Send (rival, "S$300$0$-1300$V");
 		av = Avatar ();
-		Send (rival, "H$0$150$0$p_local$4000");
+		Send (rival, "H$0$150$0$" + MyId + "$4000");
 		Assert.Equal (60, MyHealth.hitPoints);
-		Send (rival, "D$p_local");
+		Send (rival, "D$" + MyId);
 		Assert.Same (Me.gameObject, av.dipcikTargetObject);
-		Send (rival, "D$p_local$3000");
+		Send (rival, "D$" + MyId + "$3000");
 		Assert.Equal (30, MyHealth.hitPoints);
 		Got (rival);
-		Send (rival, "K$p_local");
+		Send (rival, "K$" + MyId);
 		Assert.True (Me.isDead);
 		Assert.Equal (1, Count ("DropBox(Clone)"));
 		Assert.Equal (new[] { "D" }, Got (rival).Where (m => !m.StartsWith ("S$")));
@@ -203,16 +235,16 @@ public class JoustTests
 		Assert.False (Me.isDead);
 		Assert.Equal (100, MyHealth.hitPoints);
 
-		rival.Leave ();
+		rival.client.LeaveRoom ();
 		EngineHost.Run (0.1f);
 		Assert.True (av.isDead);
-		Assert.Equal ("Rival dropped out of the game", Notice ());
+		Assert.Equal (Social.localUser.userName + " dropped out of the game", Notice ());
 	}
 
 	[Fact]
 	public void ReloadPickupsAndAMeleeOnANearAvatar()
 	{
-		Participant rival = Round ("p_x");
+		Rival rival = Round ();
 		Device.Command ("tap Ground");
 		EngineHost.Run (0.2f);
 		Assert.Equal (5, MyGun.bulletsInClip);
@@ -235,8 +267,8 @@ public class JoustTests
 		Device.Command ("click DipcikButtonClicked");
 		EngineHost.Run (0.3f);
 		Assert.Equal (1, Me.score);
-		Assert.Equal ("Yeniçeri down!", Notice ());
-		Assert.Equal (new[] { "D$p_x", "D$p_x$15000" }, Got (rival).Where (m => !m.StartsWith ("S$")));
+		Assert.Equal (Avatar ().name + " down!", Notice ());
+		Assert.Equal (new[] { "D$" + rival.Id, "D$" + rival.Id + "$15000" }, Got (rival).Where (m => !m.StartsWith ("S$")));
 		Send (rival, "D");
 		Assert.True (Avatar () == null);
 		Assert.Equal (23, MyGun.extraBulletCount);
@@ -245,21 +277,21 @@ public class JoustTests
 	[Fact]
 	public void EachMessageFormIsParsedIntoItsAvatarsAction()
 	{
-		Participant rival = Round ("p_x"), other = Room.AddParticipant ("p_y", "Other");
+		Rival rival = Round (), other = new Rival ();
 		Send (rival, "S$-150$25$-3050$C");
 		PlayerAvatar av = Avatar ();
 		Assert.Equal (new Vector3 (-1.5f, 0.25f, -30.5f), av.destinationPoint);
 		Assert.True (av.isCrouching);
-		Send (other, "S$500$0$-3000$V");
-		PlayerAvatar av2 = UnityEngine.Object.FindObjectsOfType<PlayerAvatar> ().Single (a => a.playerID == "p_y");
-		Assert.Equal ("Akıncı", av2.name);
+		Send (other, "S$500$0$-3000$V", 0.3f);
+		PlayerAvatar av2 = UnityEngine.Object.FindObjectsOfType<PlayerAvatar> ().Single (a => a.playerID == other.Id);
+		Assert.NotEqual (av.name, av2.name);
 		Send (rival, "H$1250");
 		Assert.Equal (87.5f, av.health);
-		Send (rival, "H$0$100$0$p_y$2050");
+		Send (rival, "H$0$100$0$" + other.Id + "$2050");
 		Assert.Equal (79.5f, av2.health);
-		Send (rival, "D$p_y");
+		Send (rival, "D$" + other.Id);
 		Assert.Same (av2.gameObject, av.dipcikTargetObject);
-		Send (rival, "D$p_y$3000");
+		Send (rival, "D$" + other.Id + "$3000");
 		Assert.Equal (49.5f, av2.health);
 		Send (rival, "J$0$0$0");
 		Assert.True (av.anim.GetBool ("Jump"));
@@ -268,7 +300,7 @@ public class JoustTests
 		Send (rival, "C");
 		Assert.True (av.anim.GetBool ("Fall"));
 		Send (rival, "X");
-		Send (other, "K$p_x");
+		Send (other, "K$" + rival.Id);
 		Assert.True (av.isDead);
 		Assert.Empty (EngineHost.errors);
 	}
@@ -276,7 +308,7 @@ public class JoustTests
 	[Fact]
 	public void TheRoomCountsAsLostAfterTenSecondsWithoutAStatus()
 	{
-		Participant rival = Round ("p_x");
+		Rival rival = Round ();
 		for (int i = 0; i < 60; i++) {
 			Send (rival, "S$0$0$0$V", 0.2f);
 		}
