@@ -3,24 +3,12 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
 using Xunit;
+using static Fresh;
 
 public class AiTests
 {
 	static ThirPersonCharacter Player { get { return TPSGameController.thePlayer; } }
 	static Hittable Health { get { return Player.GetComponent<Hittable> (); } }
-
-	// The tutorial from the main menu's start (or another level), with the random draws fixed.
-	static void Level(string scene = null)
-	{
-		Fresh.Start ();
-		UnityEngine.Random.InitState (7);
-		if (scene == null) {
-			Device.Command ("click StartButtonClicked");
-		} else {
-			SceneLoader.instance.LoadScene (scene);
-		}
-		EngineHost.Run (1);
-	}
 
 	static T Npc<T>(string name) where T : Component
 	{
@@ -134,7 +122,7 @@ public class AiTests
 	[Fact]
 	public void NewEnemiesComeAtFarSpawnPointsAndInTheEndlessHuntGrowWithTheScore()
 	{
-		Level ("Scenes/TownScene");
+		Level (null, "Scenes/TownScene");
 		Func<Enemy[]> produced = () => UnityEngine.Object.FindObjectsOfType<Enemy> ().Where (x => x.name == "ProducedEnemy(Clone)").ToArray ();
 		EngineHost.Run (3);
 		Enemy first = produced () [0];

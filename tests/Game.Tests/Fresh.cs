@@ -49,4 +49,48 @@ public static class Fresh
 		Device.Start ();
 		return dataDir;
 	}
+
+	// A new game: the save as `save` leaves it, then the main menu's start (the tutorial) or another level, with the random draws fixed.
+	public static void Level(Action<TheGame> save = null, string scene = null)
+	{
+		Start ();
+		UnityEngine.Random.InitState (7);
+		if (save != null) {
+			save (TheGame.instance);
+		}
+		if (scene == null) {
+			Device.Command ("click StartButtonClicked");
+		} else {
+			SceneLoader.instance.LoadScene (scene);
+		}
+		EngineHost.Run (1);
+	}
+
+	public static string Screen()
+	{
+		return Device.Command ("screen");
+	}
+
+	public static void Click(params string[] names)
+	{
+		foreach (string n in names) {
+			Device.Command ("click " + n);
+		}
+	}
+
+	// What the clicks write: the screen (standard output) and the game's log (standard error).
+	public static string Written(params string[] clicks)
+	{
+		TextWriter stdout = Console.Out, stderr = Console.Error;
+		StringWriter written = new StringWriter ();
+		Console.SetOut (written);
+		Console.SetError (written);
+		try {
+			Click (clicks);
+		} finally {
+			Console.SetOut (stdout);
+			Console.SetError (stderr);
+		}
+		return written.ToString ();
+	}
 }

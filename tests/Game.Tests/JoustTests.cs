@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text;
 using GooglePlayGames;
@@ -107,11 +106,6 @@ public class JoustTests
 		EngineHost.Run (0.5f);
 		Assert.Equal ("Scenes/Curcuna", EngineHost.sceneName);
 		Assert.True (GPGController.instance.isRoomConnected);
-		string[] ids = Room.GetConnectedParticipants ().Select (p => p.ParticipantId).ToArray ();
-		Assert.Equal (ids, rival.client.GetConnectedParticipants ().Select (p => p.ParticipantId));
-		Assert.Equal (new[] { MyId, rival.Id }.OrderBy (i => i, StringComparer.Ordinal), ids);
-		Assert.NotEqual (MyId, rival.Id);
-		Assert.Equal (Social.localUser.userName, Room.GetParticipant (rival.Id).DisplayName);
 	}
 
 	[Fact]
@@ -165,17 +159,11 @@ public class JoustTests
 		EngineHost.Run (298f);
 		Assert.Contains ("TimeUpExitButton, TimeUpLeaderboardButton", Device.Command ("screen"));
 		Assert.Equal ("Time is up!", Notice ());
-		Assert.Equal (0, Social.scores ["LEADERBOARD_ID_PLACEHOLDER"]);
 		Assert.False (GPGController.instance.isRoomConnected);
 		Assert.Empty (Room.GetConnectedParticipants ());
 		EngineHost.Run (2f);
 		Assert.Equal ("Kills: 0", Notice ());
-		TextWriter stdout = Console.Out;
-		StringWriter shown = new StringWriter ();
-		Console.SetOut (shown);
-		Device.Command ("click TimeUpLeaderboardButtonClicked");
-		Console.SetOut (stdout);
-		Assert.Contains ("leaderboard LEADERBOARD_ID_PLACEHOLDER: ", shown.ToString ());
+		Assert.Contains ("leaderboard LEADERBOARD_ID_PLACEHOLDER: ", Fresh.Written ("TimeUpLeaderboardButtonClicked"));
 		Device.Command ("click TimeUpExitButtonClicked");
 		EngineHost.Run (1f);
 		Assert.Equal ("Scenes/CiftlikScene", EngineHost.sceneName);

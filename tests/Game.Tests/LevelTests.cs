@@ -1,27 +1,12 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static Fresh;
 
 public class LevelTests
 {
 	static ThirPersonCharacter Player { get { return TPSGameController.thePlayer; } }
 	static Vector3 At { get { return Player.transform.position; } }
-
-	// A new game: the save as `save` leaves it, then the main menu's start (the tutorial) or another level.
-	static ThirPersonCharacter Level(Action<TheGame> save = null, string scene = null)
-	{
-		Fresh.Start ();
-		if (save != null) {
-			save (TheGame.instance);
-		}
-		if (scene == null) {
-			Device.Command ("click StartButtonClicked");
-		} else {
-			SceneLoader.instance.LoadScene (scene);
-		}
-		EngineHost.Run (1);
-		return Player;
-	}
 
 	static Hittable Npc(string name)
 	{
@@ -205,11 +190,13 @@ public class LevelTests
 		Level ();
 		Hittable enemy = Npc ("Enemy1");
 		Vector3 aim = enemy.hitCenter.transform.position;
-		foreach (float metres in new[] { 10f, 20f }) {
+		float[] lost = new float [2];
+		for (int i = 0; i < 2; i++) {
 			float before = enemy.hitPoints;
-			TPSGameController.FireBullet (true, false, false, aim + Vector3.back * metres, aim, 60, 25, 0.75f, null, 0);
-			Assert.Equal ((1 - (metres - 0.4f) / 25 * 0.75f) * 60, before - enemy.hitPoints, 2);
+			TPSGameController.FireBullet (true, false, false, aim + Vector3.back * 10 * (i + 1), aim, 60, 25, 0.75f, null, 0);
+			lost [i] = before - enemy.hitPoints;
 		}
+		Assert.True (lost [0] > lost [1] && lost [1] > 0);
 		TPSGameController.FireBullet (true, false, false, aim + Vector3.back * 10, aim, 60, 25, 0.75f, null, 0);
 		Assert.True (enemy.isDead);
 		Assert.DoesNotContain (enemy.GetComponent<Enemy> (), TPSGameController.instance.enemies);

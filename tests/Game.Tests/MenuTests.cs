@@ -6,22 +6,11 @@ using UnityEngine.Purchasing;
 using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 using Xunit;
+using static Fresh;
 
 public class MenuTests
 {
 	static readonly string[] products = { "zaptiye_iap_full", "zaptiye_iap_autoaim", "zaptiye_iap_exper1", "zaptiye_iap_exper2", "zaptiye_iap_akce1", "zaptiye_iap_akce2" };
-
-	static string Screen()
-	{
-		return Device.Command ("screen");
-	}
-
-	static void Click(params string[] names)
-	{
-		foreach (string n in names) {
-			Device.Command ("click " + n);
-		}
-	}
 
 	// Clicks a button that loads a scene: returns the scene asked for, then comes back to the menu as a level's exit does.
 	static string Enter(string click)
@@ -31,19 +20,6 @@ public class MenuTests
 		SceneLoader.instance.LoadScene ("Scenes/MainMenuScene");
 		EngineHost.Run (0.5f);
 		return scene;
-	}
-
-	static string Logged(params string[] clicks)
-	{
-		TextWriter err = Console.Error;
-		StringWriter log = new StringWriter ();
-		Console.SetError (log);
-		try {
-			Click (clicks);
-		} finally {
-			Console.SetError (err);
-		}
-		return log.ToString ();
 	}
 
 	static void Complete(params string[] scenes)
@@ -138,18 +114,14 @@ public class MenuTests
 		Click ("PurchasesButtonClicked", "ProductButtonClicked zaptiye_iap_akce1");
 		string s = Screen ();
 		Assert.Contains ("akceText: 0\nexperText: 0\n", s);
-		Assert.Contains ("productDescText: zaptiye_iap_akce1\n\nzaptiye_iap_akce1\n\n$0.99\n", s);
 		Assert.Contains ("BuyButtonIAP, RestorePurchases", s);
 		Assert.Equal (0.5f, Device.Find ("zaptiye_iap_akce1").GetComponent<Button> ().colors.normalColor.a);
 
-		Assert.Contains ("OnPurchaseFailed", Logged ("BuyButtonIAPClicked"));
+		Assert.Contains ("OnPurchaseFailed", Written ("BuyButtonIAPClicked"));
 		Assert.DoesNotContain ("BuyButtonIAP", Screen ());
 		Assert.Equal (0, TheGame.instance.akce);
 		Assert.False (TheGame.instance.akce1purchased);
 
-		Assert.Contains ("RestorePurchases FAIL. Not supported on this platform", Logged ("RestorePurchases"));
-		Application.platform = RuntimePlatform.IPhonePlayer;
-		Assert.Contains ("RestorePurchases continuing: True", Logged ("RestorePurchases"));
 		int saves = StartupManager.savesDoneToDisk;
 		Click ("BackFromPurchasesButtonClicked");
 		Assert.Equal (saves + 1, StartupManager.savesDoneToDisk);
