@@ -63,6 +63,13 @@ public static class Device
 			return string.Empty;
 		case "tap":
 			return Tap (arg);
+		case "drag":
+			Fingers (new[] { Centre }, new Vector2 (float.Parse (arg ?? "0", CultureInfo.InvariantCulture), float.Parse (rest ?? "0", CultureInfo.InvariantCulture)));
+			return string.Empty;
+		case "pinch":
+			Vector2 spread = new Vector2 (float.Parse (arg ?? "0", CultureInfo.InvariantCulture) / 2, 0);
+			Fingers (new[] { Centre - new Vector2 (200, 0), Centre + new Vector2 (200, 0) }, -spread, spread);
+			return string.Empty;
 		case "where":
 			GameObject go = Find (arg);
 			return go ? arg + ": " + go.transform.position + "\n" : "no " + arg + " here\n";
@@ -83,6 +90,11 @@ public static class Device
 		foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text> ()) {
 			if (t.enabled && !string.IsNullOrEmpty (t.text)) {
 				sb.Append (t.name).Append (": ").Append (t.text).Append ('\n');
+			}
+		}
+		foreach (Hittable h in UnityEngine.Object.FindObjectsOfType<Hittable> ()) {
+			if (h.healthBarImage && h.healthBarImage.activeInHierarchy && h.healthBarImage.GetComponent<Image> ()) {
+				sb.Append (h.healthBarImage.name).Append (": ").Append (h.healthBarImage.transform.localScale.x.ToString ("0.##", CultureInfo.InvariantCulture)).Append ('\n');
 			}
 		}
 		StringBuilder buttons = new StringBuilder ();
@@ -174,6 +186,24 @@ public static class Device
 		Input.SetTouches (new Touch { fingerId = 0, position = p, phase = TouchPhase.Ended });
 		EngineHost.Frame ();
 		Input.SetTouches ();
+	}
+
+	static Vector2 Centre { get { return new Vector2 (UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2); } }
+
+	// Fingers down at `from`, each moved by its `move` over ten frames, then lifted.
+	static void Fingers(Vector2[] from, params Vector2[] move)
+	{
+		for (int f = 0; f <= 11; f++) {
+			Touch[] t = new Touch[from.Length];
+			for (int i = 0; i < t.Length; i++) {
+				t [i] = new Touch { fingerId = i, position = from [i] + move [i] * Mathf.Min (f, 10) / 10, deltaPosition = f > 0 && f < 11 ? move [i] / 10 : Vector2.zero,
+					phase = f == 0 ? TouchPhase.Began : f == 11 ? TouchPhase.Ended : TouchPhase.Moved };
+			}
+			Input.SetTouches (t);
+			EngineHost.Frame ();
+		}
+		Input.SetTouches ();
+		EngineHost.Run (SettleSeconds);
 	}
 
 	public static GameObject Find(string name)

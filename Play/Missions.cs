@@ -20,10 +20,11 @@ public static partial class Scenes
 
 	public const float StarterX = 0.6f;
 
-	// Where a map's starter stands: a row behind the player's spawn point, the first 8 m away, one every 3 m.
+	// Where a map's starter stands: a column 25 m left of the player's spawn point, clear of the horse, the relics and the
+	// enemies, the first 8 m back, one every 12 m (a map tap takes the first starter within 10 m).
 	public static Vector3 StarterPlace(int slot)
 	{
-		return new Vector3 (StarterX, 0, -8 - 3 * slot);
+		return new Vector3 (-25, 0, -8 - 12 * slot);
 	}
 
 	// The online starter stands aside: coming back from a duel, the player spawns 4 m from it.
@@ -55,6 +56,26 @@ public static partial class Scenes
 		return g;
 	}
 
+	// Done when the men are down: each carries a mark that its death destroys, and when none is left the set checker's
+	// triggerer completes the scene.
+	static Triggerer MenDown(string name, Transform parent, params GameObject[] men)
+	{
+		ObjectSetChecker set = Part (name, parent, Vector3.zero).AddComponent<ObjectSetChecker> ();
+		set.objects = Array.ConvertAll (men, m => Part ("Mark", m.transform, Vector3.zero));
+		foreach (GameObject mark in set.objects) {
+			mark.AddComponent<ChildDestroyedOnDeath> ();
+		}
+		Triggerer done = set.gameObject.AddComponent<Triggerer> ();
+		done.willCompleteTheScene = true;
+		return done;
+	}
+
+	// The camp's men, those that a main mission and the tutorial are done with.
+	static GameObject[] Camp(Transform npcs)
+	{
+		return new[] { npcs.Find ("Enemy1").gameObject, npcs.Find ("Enemy2").gameObject, npcs.Find ("Enemy3").gameObject };
+	}
+
 	// Level calls this before it activates the scene: the mission objects that the scene `name` holds.
 	static void Missions(string name, TPSGameController gc, Transform world, Transform npcs)
 	{
@@ -62,6 +83,11 @@ public static partial class Scenes
 			Trigger (Make ("Message", prefab.transform), 3).AddComponent<MissionMessageShower> ();
 		}
 		SceneLoader loader = SceneLoader.instance;
+		bool mainMap = loader && loader.isOnMainMap && name != "Scenes/TutorialScene";
+		if (!mainMap) {
+			// Only a chapter's map offers hostage and harac missions on its civilians.
+			gc.hostageMissionStarterPrefab = gc.haracMissionStarterPrefab = null;
+		}
 		if (!loader) {
 			return;
 		}
@@ -78,13 +104,17 @@ public static partial class Scenes
 			gc.willGoToSceneAfterCompletion = loader.lastEnteredMainMap.Length > 0;
 			gc.sceneAfterCompletion = loader.lastEnteredMainMap;
 		}
+		if (name == "Scenes/TutorialScene") {
+			// The tutorial: done when the camp's men are down; the farm comes next, as the main menu's Start has it.
+			MenDown ("MissionGoal", npcs, Camp (npcs));
+			gc.willGoToSceneAfterCompletion = true;
+			gc.sceneAfterCompletion = "Scenes/CiftlikScene";
+		}
 		foreach (Chapter chapter in loader.chapters) {
 			foreach (Mission mission in chapter.missions) {
 				if (mission.sceneFile == name) {
 					// A main mission: done when the camp's men are down, failed if the ally falls.
-					GameObject goal = Trigger (Part ("MissionGoal", world, new Vector3 (0, 0, 20)), 20);
-					goal.AddComponent<EnemyScanner> ();
-					goal.AddComponent<Triggerer> ().willCompleteTheScene = true;
+					MenDown ("MissionGoal", npcs, Camp (npcs));
 					npcs.Find ("Ally").gameObject.AddComponent<Triggerer> ().willFailTheMission = true;
 					gc.willGoToSceneAfterCompletion = true;
 					gc.sceneAfterCompletion = chapter.sceneFileName == name ? "Scenes/StoryScene" : chapter.sceneFileName;
@@ -92,7 +122,7 @@ public static partial class Scenes
 			}
 		}
 
-		if (loader.isOnMainMap && name != "Scenes/TutorialScene") {
+		if (mainMap) {
 			Chapter chapter = loader.chapters [loader.countingChapter];
 			for (int j = 0; j < chapter.missions.Length; j++) {
 				if (chapter.missions [j].sceneFile != name) {
@@ -153,17 +183,16 @@ public static partial class Scenes
 			for (int i = 0; i < 4; i++) {
 				GameObject set = hostage.hostageElements [i] = Make ("HostageElements" + i, world, false);
 				set.transform.position = new Vector3 (i % 2 == 0 ? 50 : -50, 0, i < 2 ? 50 : -50);
-				GameObject held = Part ("Hostage", set.transform, Vector3.zero);
+				GameObject held = Part ("Hostage", set.transform, Vector3.zero, "BulletTargetLayer");
 				Body (held, 1.8f, 0.4f);
 				held.AddComponent<Hittable> ().hitPoints = 50;
 				held.AddComponent<Triggerer> ().willFailTheMission = true;
 				held.AddComponent<CompassTarget> ();
+				GameObject[] captors = new GameObject [3];
 				for (int k = 0; k < 3; k++) {
-					Man ("Captor" + k, set.transform, set.transform.position + Quaternion.Euler (0, 120 * k, 0) * new Vector3 (0, 0, 3), gunBlow);
+					captors [k] = Man ("Captor" + k, set.transform, set.transform.position + Quaternion.Euler (0, 120 * k, 0) * new Vector3 (0, 0, 3), gunBlow).gameObject;
 				}
-				GameObject rescue = Trigger (Part ("Rescue", set.transform, Vector3.zero), 8);
-				rescue.AddComponent<EnemyScanner> ();
-				rescue.AddComponent<Triggerer> ().willCompleteTheScene = true;
+				MenDown ("Rescue", set.transform, captors);
 			}
 		} else if (name == "Scenes/AidScene") {
 			// A wounded man down the street: a briefing, the area that keeps the player walking, and the man to reach.
@@ -193,15 +222,13 @@ public static partial class Scenes
 		} else if (name == "Scenes/SpecialScene") {
 			// Three marked men: when the last falls, the set checker completes the mission and unlocks its achievement.
 			gc.isSpecialMission = true;
-			ObjectSetChecker targets = Root<ObjectSetChecker> ("Targets", npcs, Vector3.zero);
-			targets.objects = new GameObject [3];
 			Vector3[] places = { new Vector3 (7, 0, 9), new Vector3 (12, 0, 11), new Vector3 (10, 0, 16) };
+			GameObject[] targets = new GameObject [3];
 			for (int k = 0; k < 3; k++) {
-				targets.objects [k] = Part ("Mark", Man ("Target" + k, npcs, places [k], gunBlow).transform, Vector3.zero);
-				targets.objects [k].AddComponent<ChildDestroyedOnDeath> ();
+				targets [k] = Man ("Target" + k, npcs, places [k], gunBlow).gameObject;
 			}
-			Triggerer done = targets.gameObject.AddComponent<Triggerer> ();
-			done.willCompleteTheScene = done.willUnlockAnAchievement = true;
+			Triggerer done = MenDown ("Targets", npcs, targets);
+			done.willUnlockAnAchievement = true;
 			done.achievementID = "achievement_special_mission";
 		}
 	}

@@ -83,6 +83,26 @@ public class MissionTests
 		return saved;
 	}
 
+	[Fact]
+	public void TheTutorialDoneWithItsMenDownGoesOnToTheFarmWithItsStartersAndSoDoesTheNextStart()
+	{
+		Fresh.Start ();
+		Device.Command ("click StartButtonClicked");
+		EngineHost.Run (1);
+		Kill (Device.Find ("Enemy1"), Device.Find ("Enemy2"));
+		EngineHost.Run (3);
+		Assert.Equal ("Scenes/TutorialScene", EngineHost.sceneName);
+		Kill (Device.Find ("Enemy3"));
+		EngineHost.Run (4);
+		Assert.Equal ("Scenes/CiftlikScene", EngineHost.sceneName);
+		Assert.Equal (11, Starters ().Count (m => !m.attachedCivilian));
+		foreach (string click in new[] { "PauserButtonClicked", "PauserExitButtonClicked", "ExitSureButtonClicked", "StartButtonClicked" }) {
+			Device.Command ("click " + click);
+			EngineHost.Run (1);
+		}
+		Assert.Equal ("Scenes/CiftlikScene", EngineHost.sceneName);
+	}
+
 	// Job 1
 	[Fact]
 	public void AStarterShowsItsMessageAndRewardAndTheGoButtonStartsItsSceneWithTheReward()
@@ -172,7 +192,7 @@ public class MissionTests
 
 	// Job 5
 	[Fact]
-	public void TheHostageIsHeldNearAndFreeingItCompletesAHostageMission()
+	public void TheHostageIsHeldNearItsCaptorsDownCompleteAHostageMissionAndItsDeathFailsIt()
 	{
 		Start (save: g => g.lastCompletedMissionType = TheGame.MISSIONTYPE_HARAC);
 		Vector3 at = Starters ().Single (m => m.isHostageSaving).transform.position;
@@ -182,11 +202,24 @@ public class MissionTests
 		Hittable hostage = UnityEngine.Object.FindObjectsOfType<Hittable> ().Single (h => h.name == "Hostage");
 		Assert.InRange (Vector3.Distance (hostage.transform.position, at), 30, 150);
 		Assert.Equal (hostage.transform, Player.compassTarget.transform);
-		Kill (TPSGameController.instance.enemies.Where (e => Vector3.Distance (e.transform.position, hostage.transform.position) < 5).Select (e => e.gameObject).ToArray ());
+		GameObject[] captors = TPSGameController.instance.enemies.Where (e => e.name.StartsWith ("Captor")).Select (e => e.gameObject).ToArray ();
+		foreach (GameObject captor in captors) {
+			captor.transform.position += new Vector3 (0, 0, 20 * Mathf.Sign (hostage.transform.position.z)); // they leave the hostage
+		}
+		EngineHost.Run (3);
+		Assert.Equal ("Scenes/HostageScene", EngineHost.sceneName);
+		Kill (captors);
 		EngineHost.Run (4);
 		Assert.Equal (Map, EngineHost.sceneName);
 		Assert.Equal (TheGame.MISSIONTYPE_HOSTAGE, Game.lastCompletedMissionType);
 		Assert.True (Vector3.Distance (at, Player.transform.position) < 1);
+
+		// A shot at the captor behind the hostage hits the hostage.
+		Start ("Scenes/HostageScene");
+		Enter (Device.Find ("Hostage").transform.position + new Vector3 (0, 0, -6));
+		Device.Command ("tap Captor0");
+		EngineHost.Run (1);
+		Assert.True (Player.isMissionFailed);
 	}
 
 	// Job 6

@@ -120,47 +120,39 @@ public class PlayerTests
 		}
 	}
 
-	// Fingers down at `from`, each moved by its `step` a frame for ten frames, then lifted.
-	static void Drag(Vector2[] from, params Vector2[] step)
-	{
-		for (int f = 0; f <= 11; f++) {
-			Touch[] t = new Touch[from.Length];
-			for (int i = 0; i < t.Length; i++) {
-				t [i] = new Touch { fingerId = i, position = from [i] + step [i] * f, deltaPosition = step [i], phase = f == 0 ? TouchPhase.Began : f == 11 ? TouchPhase.Ended : TouchPhase.Moved };
-			}
-			Input.SetTouches (t);
-			EngineHost.Frame ();
-		}
-		Input.SetTouches ();
-	}
-
 	[Fact]
-	public void TheMapPansZoomsAndATapOnAHorseAStarterOrARelicMarksItForTheCompass()
+	public void ADragTurnsTheCameraAndOnTheMapPansItAPinchZoomsAndATapOnAHorseAStarterOrARelicMarksItForTheCompass()
 	{
 		Level (g => {
 			g.horseRidingSkillLevel = 1;
 			g.addToCompletedScenes ("Scenes/TutorialScene");
 		}, "Scenes/CiftlikScene");
+		Vector3 behind = Player.mainCamera.transform.position;
+		Device.Command ("drag 300 0");
+		Assert.True (Vector3.Distance (behind, Player.mainCamera.transform.position) > 1.5f);
 		Device.Command ("click MapButtonClicked");
 		Camera map = Player.mapCamera;
 		Assert.True (Player.isOnMapMode && map.enabled && !Player.mainCamera.enabled);
 		Assert.DoesNotContain ("JumpButton", Screen ());
-		Drag (new[] { new Vector2 (900, 500) }, new Vector2 (10, 0));
+		Device.Command ("drag 200 0");
 		Assert.True (map.transform.position.x < -5);
-		Drag (new[] { new Vector2 (800, 500), new Vector2 (1100, 500) }, new Vector2 (-10, 0), new Vector2 (10, 0));
+		Device.Command ("pinch 200");
 		Assert.InRange (map.orthographicSize, 60, 140);
 
 		Device.Command ("tap Horse");
 		Assert.Contains ("notificationText: " + LocalizationManager.instance.GetLocalizedValue ("ride_binek"), Screen ());
 		Assert.Equal (Device.Find ("Horse").transform.position, Player.compassTarget.transform.position);
-		Device.Command ("tap GangStarter");
-		MissionStarter starter = Player.lastActivatedMissionStarter;
-		Assert.True (Vector3.Distance (starter.transform.position, Device.Find ("GangStarter").transform.position) < 10);
-		Assert.Equal (starter.transform.position, Player.compassTarget.transform.position);
+		foreach (MissionStarter starter in UnityEngine.Object.FindObjectsOfType<MissionStarter> ()) {
+			if (!starter.attachedCivilian) {
+				Device.Command ("tap " + starter.name);
+				Assert.Equal (starter, Player.lastActivatedMissionStarter);
+				Assert.Equal (starter.transform.position, Player.compassTarget.transform.position);
+			}
+		}
 		Assert.Contains ("notificationText: ", Screen ());
-		// A relic out of the starters' reach (a tap takes the first starter within 10 m).
+		// A relic out of the horse's reach (a tap takes the first starter, then the first horse, within 10 m).
 		Transform relic = Device.Find ("SecretRelic0").transform;
-		relic.position = new Vector3 (-30, 0.5f, -20);
+		relic.position = new Vector3 (-8, 0.5f, -20);
 		Device.Command ("tap SecretRelic0");
 		Assert.Equal (relic.position, Player.compassTarget.transform.position);
 		Assert.True (Player.compassTargetMapMark.activeSelf);
@@ -170,6 +162,19 @@ public class PlayerTests
 		Assert.Contains ("JumpButton", Screen ());
 		Vector3 toRelic = relic.position - Player.theCompass.transform.position;
 		Assert.True (Vector3.Angle (toRelic, Player.theCompass.transform.forward) < 1);
+	}
+
+	[Fact]
+	public void TheScreenShowsTheHealthBarFallOnAHurtAndRiseOnAHeal()
+	{
+		Level ();
+		Assert.Contains ("healthBar: 1\n", Screen ());
+		Player.transform.position = new Vector3 (0, 10, -20);
+		EngineHost.Run (2);
+		Assert.Contains ("healthBar: 0.8\n", Screen ());
+		Player.transform.position = new Vector3 (0, 0, -7);
+		EngineHost.Run (0.5f);
+		Assert.Contains ("healthBar: 1\n", Screen ());
 	}
 
 	static void Click(params string[] names)
