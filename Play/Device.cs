@@ -65,8 +65,8 @@ public static class Device
 			Fingers (new[] { Centre }, new Vector2 (float.Parse (arg ?? "0", CultureInfo.InvariantCulture), float.Parse (rest ?? "0", CultureInfo.InvariantCulture)));
 			return string.Empty;
 		case "pinch":
-			Vector2 spread = new Vector2 (float.Parse (arg ?? "0", CultureInfo.InvariantCulture) / 2, 0);
-			Fingers (new[] { Centre - new Vector2 (200, 0), Centre + new Vector2 (200, 0) }, -spread, spread);
+			float spread = float.Parse (arg ?? "0", CultureInfo.InvariantCulture) / 2;
+			Fingers (new[] { Centre - new Vector2 (200, 0), Centre + new Vector2 (200, 0) }, new Vector2 (-spread, 0), new Vector2 (spread, 0));
 			return string.Empty;
 		case "where":
 			GameObject go = Find (arg);
@@ -175,7 +175,7 @@ public static class Device
 		for (int f = 0; f <= 11; f++) {
 			Touch[] t = new Touch[from.Length];
 			for (int i = 0; i < t.Length; i++) {
-				t [i] = new Touch { fingerId = i, position = from [i] + move [i] * Mathf.Min (f, 10) / 10, deltaPosition = f > 0 && f < 11 ? move [i] / 10 : Vector2.zero,
+				t [i] = new Touch { fingerId = i, position = from [i] + move [i] * (Mathf.Min (f, 10) / 10f), deltaPosition = f > 0 && f < 11 ? move [i] * 0.1f : new Vector2 (),
 					phase = f == 0 ? TouchPhase.Began : f == 11 ? TouchPhase.Ended : TouchPhase.Moved };
 			}
 			Input.SetTouches (t);

@@ -204,7 +204,7 @@ public class MissionTests
 		Assert.Equal (hostage.transform, Player.compassTarget.transform);
 		GameObject[] captors = TPSGameController.instance.enemies.Where (e => e.name.StartsWith ("Captor")).Select (e => e.gameObject).ToArray ();
 		foreach (GameObject captor in captors) {
-			captor.transform.position += new Vector3 (0, 0, 20 * Mathf.Sign (hostage.transform.position.z)); // they leave the hostage
+			captor.transform.position += new Vector3 (0, 0, Math.Sign (hostage.transform.position.z) * 20); // they leave the hostage
 		}
 		EngineHost.Run (3);
 		Assert.Equal ("Scenes/HostageScene", EngineHost.sceneName);
