@@ -14,7 +14,6 @@ namespace UnityEngine.AI
         public bool updateRotation { get; set; } = true;
         public bool updatePosition { get; set; } = true;
         public Vector3 velocity { get; set; }
-        public Vector3 destination { get => hasTarget ? target : transform.position; set => SetDestination(value); }
 
         public bool SetDestination(Vector3 target)
         {

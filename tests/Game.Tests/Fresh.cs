@@ -66,6 +66,14 @@ public static class Fresh
 		EngineHost.Run (1);
 	}
 
+	// The game as its save file has it.
+	public static TheGame Saved()
+	{
+		TheGame saved = new TheGame ();
+		saved.LoadTheGame ();
+		return saved;
+	}
+
 	public static string Screen()
 	{
 		return Device.Command ("screen");

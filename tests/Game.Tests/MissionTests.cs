@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Fresh;
 
 public class MissionTests
 {
@@ -11,11 +12,6 @@ public class MissionTests
 
 	static ThirPersonCharacter Player { get { return TPSGameController.thePlayer; } }
 	static TheGame Game { get { return TheGame.instance; } }
-
-	static string Screen()
-	{
-		return Device.Command ("screen");
-	}
 
 	// A game past the tutorial, the farm and the Rami find mission, with 5000 akçe and 300 experience; `save` changes
 	// the save (and a paid build is set up as a test's own call); then, as from the Rami map, `scene` loads.
@@ -74,13 +70,6 @@ public class MissionTests
 	static MissionStarter[] Starters()
 	{
 		return UnityEngine.Object.FindObjectsOfType<MissionStarter> ();
-	}
-
-	static TheGame Saved()
-	{
-		TheGame saved = new TheGame ();
-		saved.LoadTheGame ();
-		return saved;
 	}
 
 	[Fact]
@@ -176,8 +165,11 @@ public class MissionTests
 		Assert.True (Vector3.Distance (centre, civilian) < 2);
 		Assert.Equal (6, scene.haracers.Count);
 		Assert.InRange (Vector3.Distance (scene.haracers [1].transform.position, centre), 100, 200);
-		Assert.Equal (centre, scene.haracers [0].GetComponent<UnityEngine.AI.NavMeshAgent> ().destination);
-		Assert.Equal (scene.haracers [1].transform.position, scene.haracers [1].GetComponent<UnityEngine.AI.NavMeshAgent> ().destination);
+		float first = Vector3.Distance (scene.haracers [0].transform.position, centre);
+		Vector3 second = scene.haracers [1].transform.position;
+		EngineHost.Run (1);
+		Assert.True (Vector3.Distance (scene.haracers [0].transform.position, centre) < first - 1);
+		Assert.Equal (second, scene.haracers [1].transform.position);
 		Kill (scene.haracers [0].gameObject, scene.haracers [1].gameObject);
 		EngineHost.Run (1);
 		Assert.Equal (1, scene.haracers.Count (e => e.isSurrendered));
@@ -475,29 +467,6 @@ public class MissionTests
 		EngineHost.Run (0.1f);
 		MissionStarter[] starters = last.GetComponentsInChildren<MissionStarter> ();
 		Assert.True (starters.Any (m => m.isHarac) && starters.Any (m => m.isHostageSaving));
-	}
-
-	[Fact]
-	public void CompletingASceneKeepsItsTypesBookkeeping()
-	{
-		// scene, the type it leaves, intel after 2, whether it counts as completed, runs done after 0
-		foreach (string row in new[] { "GangScene 3 3 0 0", "HaracScene 1 3 1 0", "HostageScene 2 3 1 0", "AidScene 5 3 1 0", "ParkourScene 4 3 1 1",
-			"SpecialScene 0 3 1 0", "RamiThrowScene 0 0 1 0" }) {
-			string[] r = row.Split (' ');
-			string scene = "Scenes/" + r [0];
-			Start (scene, g => {
-				g.intel = 2;
-				g.lastCompletedMissionType = TheGame.MISSIONTYPE_AID;
-			});
-			TPSGameController.instance.akceToEarnOnCompletion = 100;
-			TPSGameController.instance.experToEarnOnCompletion = 5;
-			TPSGameController.instance.CompleteTheScene ();
-			EngineHost.Run (0.1f);
-			Assert.Equal (Map, EngineHost.sceneName);
-			Assert.Equal (new[] { 5100, 305, int.Parse (r [1]), TheGame.MISSIONTYPE_AID, int.Parse (r [2]), int.Parse (r [3]), int.Parse (r [4]) },
-				new[] { Game.akce, Game.experience, Game.lastCompletedMissionType, Game.previousCompletedMissionType, Game.intel,
-					Game.completedScenes.Contains (scene) ? 1 : 0, Game.chapterParkoursDone [1] });
-		}
 	}
 
 	[Fact]

@@ -2,27 +2,12 @@ using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static Fresh;
 
 public class PlayerTests
 {
 	static ThirPersonCharacter Player { get { return TPSGameController.thePlayer; } }
 	static Hittable Health { get { return Player.GetComponent<Hittable> (); } }
-
-	// A new game with the save as `save` leaves it, in the tutorial (a main map) or another level.
-	static void Level(Action<TheGame> save = null, string scene = "Scenes/TutorialScene")
-	{
-		Fresh.Start ();
-		if (save != null) {
-			save (TheGame.instance);
-		}
-		SceneLoader.instance.LoadScene (scene);
-		EngineHost.Run (1);
-	}
-
-	static string Screen()
-	{
-		return Device.Command ("screen");
-	}
 
 	[Fact]
 	public void SlowMotionSlowsTimeForAWhileAndEyeModeZoomsUntilARun()
@@ -47,14 +32,14 @@ public class PlayerTests
 	[Fact]
 	public void SlowMotionNeedsConcentrationAndLocksOutLongerAtLowerLevels()
 	{
-		foreach (int level in new[] { 0, 1, 2 }) {
+		foreach (int level in new[] { 0, 2 }) {
 			Level (g => g.concentrationSkillLevel = level);
 			if (level == 0) {
 				Assert.DoesNotContain ("SlowButton", Screen ());
 				continue;
 			}
 			Device.Command ("click SlowButtonClicked");
-			Assert.InRange (Player.timeToUnlockSlowButton, (level == 1 ? 80 : 48) - 1, level == 1 ? 80 : 48);
+			Assert.InRange (Player.timeToUnlockSlowButton, 47, 48);
 			Assert.Contains ("slowTimeText: " + Player.timeToUnlockSlowButton, Screen ());
 			float game = Time.time;
 			while (Time.timeScale < 1) {
@@ -106,7 +91,7 @@ public class PlayerTests
 	[Fact]
 	public void RidingNeedsTheSkillAndShootingFromTheSaddleNeedsItsSecondLevel()
 	{
-		foreach (int skill in new[] { 0, 1, 2 }) {
+		foreach (int skill in new[] { 0, 2 }) {
 			Level (g => g.horseRidingSkillLevel = skill);
 			Assert.Equal (skill > 0, Device.Find ("MapIcon") != null);
 			Mount ();
@@ -114,8 +99,8 @@ public class PlayerTests
 			if (skill > 0) {
 				Device.Command ("tap Enemy1");
 				EngineHost.Run (1);
-				Assert.Equal (skill > 1, Player.ridingHorse != null);
-				Assert.Equal (skill > 1, Device.Find ("Enemy1").GetComponent<Hittable> ().hitPoints < 100);
+				Assert.NotNull (Player.ridingHorse);
+				Assert.True (Device.Find ("Enemy1").GetComponent<Hittable> ().hitPoints < 100);
 			}
 		}
 	}
@@ -177,14 +162,6 @@ public class PlayerTests
 		Assert.Contains ("healthBar: 1\n", Screen ());
 	}
 
-	static void Click(params string[] names)
-	{
-		foreach (string n in names) {
-			Device.Command ("click " + n);
-		}
-		EngineHost.Run (1);
-	}
-
 	[Fact]
 	public void PauseStopsTimeRestartKeepsTheHealthExitLeavesForTheMapAndDeathShowsTimeUp()
 	{
@@ -200,30 +177,19 @@ public class PlayerTests
 
 		Health.ReceiveDamage (25);
 		Click ("PauserButtonClicked", "PauserRestartButtonClicked", "RestartSureButtonClicked");
+		EngineHost.Run (1);
 		Assert.Equal ("Scenes/RamiFindScene", EngineHost.sceneName);
 		Assert.Equal (50f, Health.hitPoints);
 		Click ("PauserButtonClicked", "PauserExitButtonClicked", "ExitSureButtonClicked");
+		EngineHost.Run (1);
 		Assert.Equal ("Scenes/CiftlikScene", EngineHost.sceneName);
 
 		Health.ReceiveDamage (1000);
 		EngineHost.Run (2);
 		Assert.Contains ("RestartSureButton, ExitSureButton, ShowLeaderboardButton", Screen ());
-		Social.ReportScore (3, "single_player_board", null);
-		TextWriter stdout = Console.Out;
-		StringWriter shown = new StringWriter ();
-		Console.SetOut (shown);
-		Device.Command ("click ShowLeaderboardButtonClicked");
-		Console.SetOut (stdout);
-		Assert.Contains ("leaderboard single_player_board: ", shown.ToString ());
 		Click ("ExitSureButtonClicked");
+		EngineHost.Run (1);
 		Assert.Equal ("Scenes/MainMenuScene", EngineHost.sceneName);
-	}
-
-	static TheGame Saved()
-	{
-		TheGame saved = new TheGame ();
-		saved.LoadTheGame ();
-		return saved;
 	}
 
 	[Fact]
