@@ -74,14 +74,14 @@ namespace UnityEngine.UI
     public class Button : Selectable
     {
         public class ButtonClickedEvent : UnityEvent { }
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
     }
 
     public class InputField : Selectable
     {
         public class SubmitEvent : UnityEvent<string> { }
         public Text textComponent { get; set; }
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+        public SubmitEvent onEndEdit { get; } = new SubmitEvent();
         public string text { get { return textComponent.text; } set { textComponent.text = value; } }
     }
 
