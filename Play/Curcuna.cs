@@ -16,6 +16,7 @@ public static partial class Scenes
 		GameObject go = av.gameObject;
 		Body (go, 1.8f, 0.35f);
 		go.AddComponent<Rigidbody> ();
+		go.AddComponent<Disposable> ();
 		Clips (go.AddComponent<Animator> (), null, AvatarClips);
 		av.head = Part ("AvatarHead", go.transform, new Vector3 (0, 1.65f, 0), "BulletTargetLayer");
 		av.head.AddComponent<SphereCollider> ().radius = 0.15f;
@@ -88,6 +89,7 @@ public static partial class Scenes
 		mc.jumpButton = Button ("JumpButton", hud, player.GetComponent<Mover> ());
 		mc.pauserButton = Button ("PauserButton", hud, mc);
 		mc.joystick = Make<Joystick> ("Joystick", hud);
+		mc.joystick.transform.position = new Vector3 (240, 240, 0);
 		Buttons (mc, (mc.pauserMainPanel = Make ("pauserMainPanel", hud)).transform, "ContinueButton", "PauserExitButton");
 		Buttons (mc, (mc.exitSurePanel = Make ("exitSurePanel", hud)).transform, "ExitSureButton", "ExitNotSureButton");
 		Buttons (mc, (mc.timeUpPanel = Make ("timeUpPanel", hud)).transform, "TimeUpExitButton", "TimeUpLeaderboardButton");

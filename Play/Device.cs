@@ -137,7 +137,7 @@ public static class Device
 				Debug.LogError (e.InnerException ?? e);
 			}
 			if (w is Button && !HasQuit) {
-				Touch (Vector3.zero); // the finger that pressed the button lifts: the game's touch code sees it too
+				Touch (w.transform.position); // the finger that pressed the button lifts there: the game's touch code sees it too
 			}
 			EngineHost.Run (SettleSeconds);
 			return string.Empty;
@@ -185,13 +185,15 @@ public static class Device
 		EngineHost.Run (SettleSeconds);
 	}
 
+	// The newest object of that name.
 	public static GameObject Find(string name)
 	{
+		GameObject found = null;
 		foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform> ()) {
 			if (t.name == name) {
-				return t.gameObject;
+				found = t.gameObject;
 			}
 		}
-		return null;
+		return found;
 	}
 }

@@ -189,6 +189,7 @@ public class JoustTests
 		Assert.False (av.isTargetingAPoint);
 		Assert.Equal (marks + 1, Count ("BulletMark(Clone)"));
 
+		Device.Command ("click CrouchButtonClicked");
 		Got (rival);
 		Device.Command ("tap AvatarTorso");
 		EngineHost.Run (0.2f);
@@ -208,6 +209,9 @@ public class JoustTests
 		Send (rival, "S$300$0$-1300$V");
 		Send (rival, "S$300$0$-1300$V");
 		av = Avatar ();
+		Device.Command ("tap AvatarTorso");
+		EngineHost.Run (0.2f);
+		Assert.True (av.health < 100);
 		Send (rival, "H$0$150$0$" + MyId + "$4000");
 		Assert.Equal (60, MyHealth.hitPoints);
 		Send (rival, "D$" + MyId);
@@ -227,6 +231,11 @@ public class JoustTests
 		EngineHost.Run (0.1f);
 		Assert.True (av.isDead);
 		Assert.Equal (Social.localUser.userName + " dropped out of the game", Notice ());
+		EngineHost.Run (1f);
+		Assert.True (av);
+		Device.Command ("drag 1920 0");
+		EngineHost.Run (1f);
+		Assert.False (av);
 	}
 
 	[Fact]
