@@ -229,6 +229,8 @@ public static partial class Scenes
 		model.AddComponent<AnimEventReceiver> ();
 		Clips (anim, null, PlayerModelClips);
 		Clips (anim, player, PlayerRootClips);
+		anim.AddCurve ("Sprint", mover, "speed", 8f, 3f);
+		anim.AddCurve ("Sprint", pc, "isSprinting", true, 3f);
 		pc.armature = Part ("Armature", model.transform, Vector3.zero);
 		pc.skin = Part ("Skin", model.transform, Vector3.zero);
 		Transform hand = Part ("Hand", pc.armature.transform, new Vector3 (0.25f, 1.3f, 0.45f)).transform;

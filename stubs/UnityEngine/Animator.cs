@@ -1,6 +1,8 @@
-// Stand-in for UnityEngine's Animator (the Unity engine isn't here): written from the game's calls; clip events come from a table the scene builder fills.
+// Stand-in for UnityEngine's Animator (the Unity engine isn't here): written from the game's calls; clip events, and the fields that a clip
+// animates, come from tables the scene builder fills.
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -8,6 +10,7 @@ namespace UnityEngine
     {
         class Ev { public string parameter, message; public float delay; public bool repeat; public GameObject receiver; }
         struct Pending { public Ev ev; public double due; public bool fromBool; }
+        class Curve { public string parameter; public Component target; public FieldInfo field; public object value, before; public float length; public double until; }
 
         public float speed { get; set; } = 1f;
 
@@ -16,6 +19,7 @@ namespace UnityEngine
         Dictionary<int, float> weights;
         List<Ev> events;
         List<Pending> pending;
+        List<Curve> curves;
         double clock;
         int owner;
 
@@ -30,6 +34,7 @@ namespace UnityEngine
             weights = new Dictionary<int, float>();
             events = events == null ? new List<Ev>() : new List<Ev>(events);
             pending = new List<Pending>();
+            curves = curves == null ? new List<Curve>() : new List<Curve>(curves);
             clock = 0;
         }
 
@@ -48,6 +53,7 @@ namespace UnityEngine
         {
             if (On(name) && !old) Schedule(name, true);
             if (!On(name)) pending.RemoveAll(p => p.fromBool && p.ev.parameter == name);
+            if (!On(name)) Release(c => c.parameter == name);
         }
 
         public void SetTrigger(string name) { Own(); bools[name] = true; Schedule(name, false); }
@@ -62,16 +68,45 @@ namespace UnityEngine
             events.Add(new Ev { parameter = parameter, message = message, delay = delay, repeat = repeat, receiver = receiver });
         }
 
+        // The clip that bool or trigger `parameter` plays holds `target`'s `field` at `value` for `length` seconds of animator time;
+        // then the field is back at the value it had before the clip (write defaults).
+        public void AddCurve(string parameter, Component target, string field, object value, float length)
+        {
+            Own();
+            curves.Add(new Curve { parameter = parameter, target = target, field = target.GetType().GetField(field), value = value, length = length });
+        }
+
         void Schedule(string name, bool fromBool)
         {
             foreach (var ev in events)
                 if (ev.parameter == name) pending.Add(new Pending { ev = ev, due = clock + ev.delay, fromBool = fromBool });
+            Hold(name);
+        }
+
+        void Hold(string name)
+        {
+            foreach (var c in curves.Where(c => c.parameter == name))
+            {
+                if (c.before == null) c.before = c.field.GetValue(c.target);
+                c.until = clock + c.length;
+                c.field.SetValue(c.target, c.value);
+            }
+        }
+
+        void Release(System.Func<Curve, bool> which)
+        {
+            foreach (var c in curves.Where(c => c.before != null && which(c)))
+            {
+                c.field.SetValue(c.target, c.before);
+                c.before = null;
+            }
         }
 
         internal override void EngineUpdate(float dt)
         {
             Own();
             clock += dt * speed;
+            Release(c => c.until <= clock + 1e-6);
             if (!pending.Exists(p => p.due <= clock + 1e-6)) return;
             var due = pending.Where(p => p.due <= clock + 1e-6).OrderBy(p => p.due).ToList();
             pending.RemoveAll(p => p.due <= clock + 1e-6);

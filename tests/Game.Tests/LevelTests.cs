@@ -108,8 +108,10 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void CrouchSneaksSlowlyAndSprintStandsUp()
+	public void CrouchSneaksSlowlyAndALearnedSprintStandsUpAndRunsFasterForAWhile()
 	{
+		Level ();
+		Assert.StartsWith ("nothing to press", Device.Command ("click SprintButtonClicked"));
 		Level (g => g.sprintSkillLevel = 1);
 		Assert.Contains ("SprintButton", Device.Command ("screen"));
 		Device.Command ("click CrouchButtonClicked");
@@ -118,7 +120,15 @@ public class LevelTests
 		Assert.InRange (At.z, 1.7f, 1.9f);
 		Device.Command ("click SprintButtonClicked");
 		Assert.False (Player.isOnCrouchMode || Player.anim.GetBool ("isOnCrouch"));
-		Assert.True (Player.anim.GetBool ("Sprint"));
+		Vector3 from = At;
+		Hold ("Horizontal", 1, 1);
+		float sprinted = Vector3.Distance (from, At);
+		Assert.DoesNotContain ("SprintButton", Device.Command ("screen"));
+		EngineHost.Run (3);
+		Assert.Contains ("SprintButton", Device.Command ("screen"));
+		from = At;
+		Hold ("Horizontal", 1, 1);
+		Assert.True (sprinted > Vector3.Distance (from, At) + 1);
 	}
 
 	[Fact]
