@@ -53,7 +53,6 @@ namespace UnityEngine
         {
             if (On(name) && !old) Schedule(name, true);
             if (!On(name)) pending.RemoveAll(p => p.fromBool && p.ev.parameter == name);
-            if (!On(name)) Release(c => c.parameter == name);
         }
 
         public void SetTrigger(string name) { Own(); bools[name] = true; Schedule(name, false); }
@@ -93,9 +92,9 @@ namespace UnityEngine
             }
         }
 
-        void Release(System.Func<Curve, bool> which)
+        void Release()
         {
-            foreach (var c in curves.Where(c => c.before != null && which(c)))
+            foreach (var c in curves.Where(c => c.before != null && c.until <= clock + 1e-6))
             {
                 c.field.SetValue(c.target, c.before);
                 c.before = null;
@@ -106,7 +105,7 @@ namespace UnityEngine
         {
             Own();
             clock += dt * speed;
-            Release(c => c.until <= clock + 1e-6);
+            Release();
             if (!pending.Exists(p => p.due <= clock + 1e-6)) return;
             var due = pending.Where(p => p.due <= clock + 1e-6).OrderBy(p => p.due).ToList();
             pending.RemoveAll(p => p.due <= clock + 1e-6);
