@@ -28,6 +28,8 @@ namespace GooglePlayGames.BasicApi.SavedGame
     {
         public class Builder
         {
+            public Builder WithUpdatedPlayedTime(TimeSpan playedTime) { return this; }
+
             public SavedGameMetadataUpdate Build() { return new SavedGameMetadataUpdate(); }
         }
     }

@@ -7,7 +7,7 @@ public class Billboard : MonoBehaviour
     void Start()
     {
         mainCamera = Camera.main;
-        if (!mainCamera)
+        if (!mainCamera && TPSGameController.thePlayer)
         {
             mainCamera = TPSGameController.thePlayer.mainCamera;
         }

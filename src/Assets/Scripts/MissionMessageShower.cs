@@ -107,7 +107,7 @@ public class MissionMessageShower : MonoBehaviour {
 					if (StartupManager.isTester) {
 						s = s + "(-" + gangsClearedCount + "-)";
 					}
-					if (!isFromMap) {
+					if (!isFromMap && SceneLoader.instance != null) {
 						if ((SceneLoader.instance.countingChapter == 1 && gangsClearedCount > 20)
 							|| (SceneLoader.instance.countingChapter == 2 && gangsClearedCount > 30)) {
 							s = LocalizationManager.instance.GetLocalizedValue ("gang_t_desc");
@@ -229,7 +229,7 @@ public class MissionMessageShower : MonoBehaviour {
 
 	
 	void OnTriggerEnter (Collider other) {
-		if (other.gameObject == TPSGameController.thePlayer.gameObject) {
+		if (TPSGameController.thePlayer != null && other.gameObject == TPSGameController.thePlayer.gameObject) {
 			ShowMyMessage (false);
 			if (missionStarter != null) {
 				if (missionStarter.isNamaz) {

@@ -6,6 +6,7 @@ public class ObjectSetChecker : MonoBehaviour
     public int randomlyDestroySomeAtStart = 0;
 
     float nextSecondlyUpdateTime;
+    bool isSetCleared = false;
     public GameObject[] objects;    
 
     // Start is called before the first frame update
@@ -14,7 +15,15 @@ public class ObjectSetChecker : MonoBehaviour
         nextSecondlyUpdateTime = Time.time + 1f;
 
         int countDestroyed = 0;
-        if(randomlyDestroySomeAtStart > 0 && objects.Length > randomlyDestroySomeAtStart)
+        int countAlive = 0;
+        foreach (GameObject o in objects)
+        {
+            if (o)
+            {
+                countAlive++;
+            }
+        }
+        if(randomlyDestroySomeAtStart > 0 && countAlive > randomlyDestroySomeAtStart)
         {
             bool[] isDestroyed = new bool[objects.Length];
 
@@ -56,12 +65,17 @@ public class ObjectSetChecker : MonoBehaviour
 
         if (!isAnyOneLeft)
         {
+            isSetCleared = true;
             Destroy(this.gameObject);
         }
     }
 
     void OnDestroy()
     {
+        if (!isSetCleared)
+        {
+            return;
+        }
         Triggerer[] triggerers = GetComponents<Triggerer>();
         foreach (Triggerer tr in triggerers)
         {

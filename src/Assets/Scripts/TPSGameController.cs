@@ -1426,7 +1426,7 @@ public class TPSGameController : MonoBehaviour
 					sqdist = dist.sqrMagnitude;
 				}
 				bool tmpIsActiveANdEnabled = tmpCivi.isActiveAndEnabled;
-				if (tmpCivi.neverDeactivate || sqdist < civilianDistanceSquared * tmpCivi.deactivationDistanceMultiplier)
+				if (tmpCivi.neverDeactivate || dist.sqrMagnitude < civilianDistanceSquared * tmpCivi.deactivationDistanceMultiplier)
 				{
 					tmpCivi.gameObject.SetActive(true);
 				}
@@ -2378,7 +2378,7 @@ public class TPSGameController : MonoBehaviour
 
 								//add parkour
 								TheGame.instance.akce += SceneLoader.instance.chapters[i].parkourRewardAkceStart * SceneLoader.instance.chapters[i].missions[j].requiredIntel;
-								TheGame.instance.experience += SceneLoader.instance.chapters[i].gangRewardExperStart * SceneLoader.instance.chapters[i].missions[j].requiredIntel;
+								TheGame.instance.experience += SceneLoader.instance.chapters[i].parkourRewardExperStart * SceneLoader.instance.chapters[i].missions[j].requiredIntel;
 							}
 						}
 					}
@@ -2686,13 +2686,13 @@ public class TPSGameController : MonoBehaviour
 			{
 				thePlayer.ShowNotification(null, "Gun: Dmg:" + playerGunner.gunDamage + ", Rng:" + playerGunner.gunRange + ", Noi:" + playerGunner.gunSoundRange + "\n\nHTBl: hp:" + playerHittable.hitPoints + ", strt:" + playerHittable.startingHitPoints + "\n\nintel: " + TheGame.instance.intel);
 			}
-			else if (cnstr.Substring(0, 7).Equals("civdist"))
+			else if (cnstr.StartsWith("civdist "))
 			{
 				int subint = int.Parse(cnstr.Substring(8));
 				TPSGameController.instance.civilianDistanceSquared = subint * subint;
 				Debug.Log("NewDist = " + subint + " (" + TPSGameController.instance.civilianDistanceSquared + ")");
 			}
-			else if (cnstr.Substring(0, 6).Equals("intrrt"))
+			else if (cnstr.StartsWith("intrrt "))
 			{
 				int subint = int.Parse(cnstr.Substring(7));
 				if (GPGController.instance != null)
@@ -2704,49 +2704,49 @@ public class TPSGameController : MonoBehaviour
 					}
 				}
 			}
-			else if (cnstr.Substring(0, 7).Equals("srcfrmn"))
+			else if (cnstr.StartsWith("srcfrmn "))
 			{
 				int subint = int.Parse(cnstr.Substring(8));
 				SceneLoader.instance.enemiesToSearchForMulti = subint;
 			}
-			else if (cnstr.Substring(0, 7).Equals("camdist"))
+			else if (cnstr.StartsWith("camdist "))
 			{
 				int subint = int.Parse(cnstr.Substring(8));
 				Camera.main.farClipPlane = subint;
 				Debug.Log("NewDist = " + subint);
 			}
-			else if (cnstr.Substring(0, 7).Equals("rlcsfnd"))
+			else if (cnstr.StartsWith("rlcsfnd "))
 			{
 				int subint = int.Parse(cnstr.Substring(8));
 				TheGame.instance.chapterRelicsFound[SceneLoader.instance.countingChapter] = subint;
 			}
-			else if (cnstr.Substring(0, 7).Equals("gngstkn"))
+			else if (cnstr.StartsWith("gngstkn "))
 			{
 				int subint = int.Parse(cnstr.Substring(8));
 				TheGame.instance.chapterGangsCleared[SceneLoader.instance.countingChapter] = subint;
 			}
-			else if (cnstr.Substring(0, 7).Equals("prkrsdn"))
+			else if (cnstr.StartsWith("prkrsdn "))
 			{
 				int subint = int.Parse(cnstr.Substring(8));
 				TheGame.instance.chapterParkoursDone[SceneLoader.instance.countingChapter] = subint;
 			}
-			else if (cnstr.Substring(0, 7).Equals("rstarmr"))
+			else if (cnstr.StartsWith("rstarmr"))
 			{
 				TheGame.instance.armorLevel = 0;
 			}
-            else if (cnstr.Substring(0, 7).Equals("camangl"))
+            else if (cnstr.StartsWith("camangl "))
 			{
 				int subint = int.Parse(cnstr.Substring(8));
 				Camera.main.fieldOfView = subint;
 				Debug.Log("NewFoW = " + subint);
 			}
-			else if (cnstr.Substring(0, 5).Equals("tmscl"))
+			else if (cnstr.StartsWith("tmscl "))
 			{
 				float subint = float.Parse(cnstr.Substring(6));
 				targetedTimeScale = subint;
 				mustReturnToNormalMotion = false;
 			}
-			else if (cnstr.Substring(0, 5).Equals("gnrng"))
+			else if (cnstr.StartsWith("gnrng "))
 			{
 				float subint = float.Parse(cnstr.Substring(6));
 				if (playerGunner)
@@ -2756,7 +2756,7 @@ public class TPSGameController : MonoBehaviour
 					UpdateDeactivationDistanceForGunRanges();
 				}
 			}
-			else if (cnstr.Substring(0, 5).Equals("gmmny"))
+			else if (cnstr.StartsWith("gmmny "))
 			{
 				float subfloat = float.Parse(cnstr.Substring(6));
 				int subint = (int)subfloat;
@@ -2767,21 +2767,21 @@ public class TPSGameController : MonoBehaviour
 					PlayAkceEarnSound();
 				}
 			}
-			else if (cnstr.Substring(0, 5).Equals("gvmxp"))
+			else if (cnstr.StartsWith("gvmxp "))
 			{
 				float subfloat = float.Parse(cnstr.Substring(6));
 				int subint = (int)subfloat;
 				TheGame.instance.experience += subint;
 				thePlayer.UpdateExperText();
 			}
-			else if (cnstr.Substring(0, 6).Equals("gvmntl"))
+			else if (cnstr.StartsWith("gvmntl "))
 			{
 				float subfloat = float.Parse(cnstr.Substring(7));
 				int subint = (int)subfloat;
 				TheGame.instance.intel += subint;
 				thePlayer.UpdateIntelText();
 			}
-			else if (cnstr.Substring(0, 5).Equals("rsltn"))
+			else if (cnstr.StartsWith("rsltn "))
 			{
 				float subfloat = float.Parse(cnstr.Substring(6));
 				Resolution dfres = Screen.currentResolution;

@@ -257,8 +257,8 @@ public class MultiGunner : MonoBehaviour
                         {
                             MultiplayerCharacter.instance.FireBullet
                             (amIThePlayer, shootFromWhere, targetFinalizedPoint, gunDamage, gunRange, gunDamageReductionRateMax);
-                            lastFireTime = Time.time;
                         }
+                        lastFireTime = Time.time;
                     }
                     if (amIThePlayer && anim)
                     {

@@ -67,7 +67,7 @@ public class Ally : MonoBehaviour
         if(meGunner)
             meGunner.fireRate *= Random.Range(0.9f, 1.1f);
 
-        if (this.gameObject.transform.parent == null)
+        if (this.gameObject.transform.parent == null && TPSGameController.instance)
             gameObject.transform.parent = TPSGameController.instance.gameObject.transform;
     }
 

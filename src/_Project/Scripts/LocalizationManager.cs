@@ -26,16 +26,14 @@ public class LocalizationManager : MonoBehaviour
 		string filePath = Path.Combine (Application.streamingAssetsPath, fileName);
 
 		if (File.Exists (filePath)) {
-			Dictionary<string, Dictionary<string, string>> languages = JsonUtility.FromJson<Dictionary<string, Dictionary<string, string>>> (File.ReadAllText (filePath));
-			Dictionary<string, string> values;
-			if (languages.TryGetValue (SystemLanguage.English.ToString (), out values)) {
-				foreach (KeyValuePair<string, string> pair in values) {
-					localizedText [pair.Key] = pair.Value;
-				}
-			}
-			if (languages.TryGetValue (StartupManager.gameLanguage.ToString (), out values)) {
-				foreach (KeyValuePair<string, string> pair in values) {
-					localizedText [pair.Key] = pair.Value;
+			LocalizationData data = JsonUtility.FromJson<LocalizationData> (File.ReadAllText (filePath));
+			foreach (string name in new[] { SystemLanguage.English.ToString (), StartupManager.gameLanguage.ToString () }) {
+				foreach (LocalizationLanguage language in data.languages) {
+					if (language.language == name) {
+						foreach (LocalizationItem item in language.items) {
+							localizedText [item.key] = item.value;
+						}
+					}
 				}
 			}
 			Debug.Log ("Data loaded, dictionary contains: " + localizedText.Count + " entries");
@@ -59,4 +57,24 @@ public class LocalizationManager : MonoBehaviour
 	{
 		return isReady;
 	}
+}
+
+[System.Serializable]
+public class LocalizationData
+{
+	public LocalizationLanguage[] languages;
+}
+
+[System.Serializable]
+public class LocalizationLanguage
+{
+	public string language;
+	public LocalizationItem[] items;
+}
+
+[System.Serializable]
+public class LocalizationItem
+{
+	public string key;
+	public string value;
 }

@@ -117,6 +117,7 @@ public class SceneLoader : MonoBehaviour {
 				else
 				{
 					Debug.Log ("Scene Loader TheGame instance is NULL");
+					isChapterCompleted = false;
 				}
 			}
 

@@ -115,13 +115,13 @@ public class StartupManager : MonoBehaviour
 			Debug.Log ("LocalizationManager instance is NULL on the StartupManager.");
 		}
 
-		while (!LocalizationManager.instance.GetIsReady ()) {
+		while (LocalizationManager.instance && !LocalizationManager.instance.GetIsReady ()) {
 			Debug.Log ("Loc Manager Not Ready!");
 			yield return null;
 		}
 
 
-		if (permisText) {
+		if (permisText && LocalizationManager.instance) {
 			permisText.text = LocalizationManager.instance.GetLocalizedValue ("permissions_warning");
 		}
 		Application.targetFrameRate = 60;

@@ -109,7 +109,7 @@ public class TheGame
 	{
 		PlayGamesPlatform.Instance.SavedGame.OpenWithAutomaticConflictResolution (fileName, DataSource.ReadCacheOrNetwork, ConflictResolutionStrategy.UseLongestPlaytime, (status, game) => {
 			if (status == SavedRequestStatus.Success) {
-				PlayGamesPlatform.Instance.SavedGame.CommitUpdate (game, new SavedGameMetadataUpdate.Builder ().Build (), Encoding.UTF8.GetBytes (JsonUtility.ToJson (this)), (written, savedGame) => {
+				PlayGamesPlatform.Instance.SavedGame.CommitUpdate (game, new SavedGameMetadataUpdate.Builder ().WithUpdatedPlayedTime (System.TimeSpan.FromSeconds (totalSecondsPlayed)).Build (), Encoding.UTF8.GetBytes (JsonUtility.ToJson (this)), (written, savedGame) => {
 					if (written == SavedRequestStatus.Success) {
 						StartupManager.savesDoneToCloud++;
 					}

@@ -1311,12 +1311,12 @@ public class MultiplayerCharacter : MonoBehaviour {
             if(av.anim)
             {
                 av.anim.SetTrigger("Fall");
-                anim.ResetTrigger("Jump");
-				anim.SetBool("isJumping", false);
-                anim.SetBool("isShooting", false);
-                anim.SetBool("isWalking", false);
-                anim.SetBool("isMoving", false);
-                anim.SetBool("isReloading", false);
+                av.anim.ResetTrigger("Jump");
+				av.anim.SetBool("isJumping", false);
+                av.anim.SetBool("isShooting", false);
+                av.anim.SetBool("isWalking", false);
+                av.anim.SetBool("isMoving", false);
+                av.anim.SetBool("isReloading", false);
             }
         }
     }
@@ -1398,9 +1398,6 @@ public class MultiplayerCharacter : MonoBehaviour {
             if (hitted == myParticipantID)
             {
                 Vector3 thePosition = transform.position + hitRelativePos;
-                if(av.gunBarrelTip)
-                {
-                    FireFakeBullet(av.gunBarrelTip.transform.position,thePosition, 100f);
                 	meHittable.ReceiveDamage(damage);
                 if (meHittable.isDead)
                 {
@@ -1413,6 +1410,9 @@ public class MultiplayerCharacter : MonoBehaviour {
 
                     
                 }
+                if(av.gunBarrelTip)
+                {
+                    FireFakeBullet(av.gunBarrelTip.transform.position,thePosition, 100f);
                     if (av.fireSound)
                     {
                         AudioSource.PlayClipAtPoint(av.fireSound, av.gunBarrelTip.transform.position);

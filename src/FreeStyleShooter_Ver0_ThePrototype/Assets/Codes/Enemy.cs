@@ -221,7 +221,7 @@ public class Enemy : MonoBehaviour
             visualRange *= 1.3f; // pc'de biraz daha ileriden görsün
         }
 
-        if( transform.parent == false )
+        if( transform.parent == false && TPSGameController.instance )
         {
             transform.parent = TPSGameController.instance.transform;
         }

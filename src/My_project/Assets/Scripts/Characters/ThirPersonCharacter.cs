@@ -268,7 +268,7 @@ public class ThirPersonCharacter : MonoBehaviour {
 		if(myGunAtHolster){
 			myGunAtHolster.gameObject.SetActive(false);
 		}
-		if(!mapButton.isActiveAndEnabled){
+		if(mapButton && !mapButton.isActiveAndEnabled){
 			isMapEnabled = false;
 		}
 		
@@ -878,6 +878,9 @@ public class ThirPersonCharacter : MonoBehaviour {
 			
 			if(isOnMapMode && mapCamera){
 				mapCamera.orthographicSize -= Input.mouseScrollDelta.y;
+				if(mapCamera.orthographicSize < 60f){
+					mapCamera.orthographicSize = 60f;
+				}
 			
 			}
 			
@@ -1218,10 +1221,13 @@ public class ThirPersonCharacter : MonoBehaviour {
 					}
 					
 					totalMove = 0f;
-					joystick.touch0MovesMe = false;
+					if(joystick){
+						joystick.touch0MovesMe = false;
+					}
 					
 					if(Input.touchCount > 1
 					&& isMoving
+					&& joystick
 					){
 						joystick.touch1MovesMe = true;
 					}
@@ -1245,8 +1251,10 @@ public class ThirPersonCharacter : MonoBehaviour {
 					}
 					
 					totalMove1 = 0f;
-					joystick.touch1MovesMe = false;
-					if(isMoving){
+					if(joystick){
+						joystick.touch1MovesMe = false;
+					}
+					if(isMoving && joystick){
 						joystick.touch0MovesMe = true;
 					}
 				}
@@ -3959,7 +3967,7 @@ public class ThirPersonCharacter : MonoBehaviour {
 		}
 		
 		if(akcePenaltyText){
-			if(GPGController.instance && GPGController.instance.isThereAnAdFailure && TPSGameController.instance.akceToEarnOnCompletion > 0){
+			if(GPGController.instance && GPGController.instance.isThereAnAdFailure && TPSGameController.instance && TPSGameController.instance.akceToEarnOnCompletion > 0){
 				akcePenaltyText.text = "-" + TheGame.IntegerToString((int)Mathf.Ceil(TPSGameController.instance.akceToEarnOnCompletion*TPSGameController.instance.adFailureAkceReductionRate));
 				akcePenaltyText.gameObject.SetActive(true);
 			}else{
@@ -4017,7 +4025,7 @@ public class ThirPersonCharacter : MonoBehaviour {
 		}
 		
 		if(experPenaltyText){
-			if(GPGController.instance && GPGController.instance.isThereAnAdFailure && TPSGameController.instance.experToEarnOnCompletion > 0){
+			if(GPGController.instance && GPGController.instance.isThereAnAdFailure && TPSGameController.instance && TPSGameController.instance.experToEarnOnCompletion > 0){
 				experPenaltyText.text = "-" + TheGame.IntegerToString((int)Mathf.Ceil(TPSGameController.instance.experToEarnOnCompletion*TPSGameController.instance.adFailureAkceReductionRate));
 				experPenaltyText.gameObject.SetActive(true);
 			}else{

@@ -75,7 +75,7 @@ public class WaitingRoomController : MonoBehaviour
 	}
     private void StartSearchingGame()
     {
-		Debug.Log ("WRC StartSearchingGame. Min p: " + SceneLoader.instance.enemiesToSearchForMulti);
+		Debug.Log ("WRC StartSearchingGame. Min p: " + (SceneLoader.instance ? SceneLoader.instance.enemiesToSearchForMulti : 0));
 		if(Social.localUser.authenticated || Application.platform == RuntimePlatform.OSXEditor){
 			if (GPGController.instance && SceneLoader.instance) {
 				GPGController.instance.CreateRealTimeQuickGameWithGPG (SceneLoader.instance.enemiesToSearchForMulti, 7);
