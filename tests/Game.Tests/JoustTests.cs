@@ -286,6 +286,9 @@ public class JoustTests
 		Assert.Equal (87.5f, av.health);
 		Send (rival, "H$0$100$0$" + other.Id + "$2050");
 		Assert.Equal (79.5f, av2.health);
+		UnityEngine.Object.Destroy (av.gunBarrelTip);
+		Send (rival, "H$0$100$0$" + MyId + "$2000");
+		Assert.Equal (80, MyHealth.hitPoints);
 		Send (rival, "D$" + other.Id);
 		Assert.Same (av2.gameObject, av.dipcikTargetObject);
 		Send (rival, "D$" + other.Id + "$3000");
@@ -296,6 +299,7 @@ public class JoustTests
 		Assert.True (av.myBody.velocity.y > 0);
 		Send (rival, "C");
 		Assert.True (av.anim.GetBool ("Fall"));
+		Assert.False (av.anim.GetBool ("Jump") || av.anim.GetBool ("isJumping"));
 		Send (rival, "X");
 		Send (other, "K$" + rival.Id);
 		Assert.True (av.isDead);

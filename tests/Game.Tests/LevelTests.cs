@@ -135,6 +135,7 @@ public class LevelTests
 	public void TappingAnEnemyInRangeOrTheAutoFireButtonShootsItAndAKillScoresDropsAndPays()
 	{
 		Level (null, "Scenes/AutoAimTryScene");
+		Player.joystick = null;
 		Hittable enemy = Npc ("Enemy1");
 		Device.Command ("tap Enemy1");
 		EngineHost.Run (1);
@@ -150,6 +151,7 @@ public class LevelTests
 		Assert.Equal (1, Player.score);
 		Assert.NotNull (Device.Find ("DropBox(Clone)"));
 		Assert.Contains ("akceToGetText: +10", Device.Command ("screen"));
+		Assert.Empty (EngineHost.errors);
 	}
 
 	[Fact]

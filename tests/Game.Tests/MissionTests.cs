@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 using static Fresh;
@@ -90,6 +91,14 @@ public class MissionTests
 			EngineHost.Run (1);
 		}
 		Assert.Equal ("Scenes/CiftlikScene", EngineHost.sceneName);
+
+		// A set checker told to destroy two at start, with only one of its three slots filled, destroys none.
+		EngineHost.LoadScene ("Scenes/TutorialScene");
+		ObjectSetChecker set = UnityEngine.Object.FindObjectOfType<ObjectSetChecker> ();
+		set.objects [1] = set.objects [2] = null;
+		set.randomlyDestroySomeAtStart = 2;
+		Assert.True (Task.Run (() => EngineHost.Run (0.1f)).Wait (5000));
+		Assert.True (set.objects [0]);
 	}
 
 	// Job 1

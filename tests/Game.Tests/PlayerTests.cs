@@ -147,6 +147,12 @@ public class PlayerTests
 		Assert.Contains ("JumpButton", Screen ());
 		Vector3 toRelic = relic.position - Player.theCompass.transform.position;
 		Assert.True (Vector3.Angle (toRelic, Player.theCompass.transform.forward) < 1);
+
+		// A player without a map button still hides the crosshair as it wakes.
+		Player.mapButton = null;
+		Player.crosshairImage.gameObject.SetActive (true);
+		UnityEngine.Object.Instantiate (Player.gameObject);
+		Assert.False (Player.crosshairImage.gameObject.activeSelf);
 	}
 
 	[Fact]

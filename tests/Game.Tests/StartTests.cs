@@ -23,6 +23,14 @@ public class StartTests
 		Device.Command ("click SettingsButtonClicked");
 		Device.Command ("click showFPSToggle");
 		Assert.Contains ("settingDescText: Ekranda kare hızını", Device.Command ("screen"));
+
+		// A StartupScene without its localization manager still goes on to the menu.
+		Fresh.Setup (data);
+		EngineHost.LoadScene ("Scenes/StartupScene");
+		Object.Destroy (LocalizationManager.instance.gameObject);
+		LocalizationManager.instance = null;
+		EngineHost.Run (1);
+		Assert.Equal ("Scenes/MainMenuScene", EngineHost.sceneName);
 	}
 
 	[Fact]
