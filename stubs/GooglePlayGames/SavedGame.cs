@@ -1,5 +1,5 @@
 // Stand-in for the Google Play Games plugin's saved games and sign-out (GooglePlayGames, .BasicApi, .BasicApi.SavedGame): a plain stand-in written from TheGame's and GPGController's calls.
-// The signed-in user's saved games are files in a folder under Application.persistentDataPath; the picker picks the first saved game, or a new one when there is none. Signing out signs Social's local user out.
+// The signed-in user's saved games are files in a folder under Application.persistentDataPath; the picker picks the first saved game, or a new one when there is none; one device, so no conflict to resolve and no played time kept. Signing out signs Social's local user out.
 using System;
 using System.IO;
 using GooglePlayGames.BasicApi;

@@ -135,7 +135,7 @@ public class LevelTests
 	public void TappingAnEnemyInRangeOrTheAutoFireButtonShootsItAndAKillScoresDropsAndPays()
 	{
 		Level (null, "Scenes/AutoAimTryScene");
-		Player.joystick = null;
+		Player.joystick = null; // a scene without a joystick: its taps go on as well
 		Hittable enemy = Npc ("Enemy1");
 		Device.Command ("tap Enemy1");
 		EngineHost.Run (1);
