@@ -830,7 +830,7 @@ public class ThirPersonCharacter : MonoBehaviour {
 				float diff = diffV.magnitude;
 				
 				if(diff < Screen.width/50f
-				&& lastMouseDownTime > Time.unscaledTime - 0.25f
+				&& lastMouseDownTime > Time.unscaledTime - singleTapTimeMax
 				){
 					
 					if(isOnMapMode){//Sadece map modunda ise. Fareye yapışık scroll hissiyatı olduğu için cancel ediyoruz
@@ -1136,13 +1136,13 @@ public class ThirPersonCharacter : MonoBehaviour {
 			if(Input.touchCount > 1){
 				secondTouch = Input.GetTouch(1);
 				if(secondTouch.phase == TouchPhase.Moved){
-					Vector3 touch0Pos = new Vector3();
-					touch0Pos.x = secondTouch.position.x;
-					touch0Pos.y = secondTouch.position.y;
-					touch0Pos.z = 0;
+					Vector3 touch1Pos = new Vector3();
+					touch1Pos.x = secondTouch.position.x;
+					touch1Pos.y = secondTouch.position.y;
+					touch1Pos.z = 0;
 					
 					if(scrolling1 ){
-						Vector3 diff = touch0Pos - previousMousePos1;
+						Vector3 diff = touch1Pos - previousMousePos1;
 						if(isOnEyeMode){
 							diff /=4f;
 						}
@@ -1169,7 +1169,7 @@ public class ThirPersonCharacter : MonoBehaviour {
 					}else{
 						scrolling1 = true;
 					}
-					previousMousePos1 = touch0Pos;
+					previousMousePos1 = touch1Pos;
 				}else{
 					scrolling1 = false;
 				}
@@ -1237,17 +1237,17 @@ public class ThirPersonCharacter : MonoBehaviour {
 			if(Input.touchCount > 1){
 				secondTouch = Input.GetTouch(1);
 				if(secondTouch.phase == TouchPhase.Ended){
-					Vector3 touch0Pos = new Vector3();
-					touch0Pos.x = secondTouch.position.x;
-					touch0Pos.y = secondTouch.position.y;
-					touch0Pos.z = 0;
+					Vector3 touch1Pos = new Vector3();
+					touch1Pos.x = secondTouch.position.x;
+					touch1Pos.y = secondTouch.position.y;
+					touch1Pos.z = 0;
 					
 					float diffTime = Time.time - touch1startTime;
 					
 					if(diffTime < singleTapTimeMax
 					&& totalMove1 < 0.025f
 					){
-						SingleTap(touch0Pos);
+						SingleTap(touch1Pos);
 					}
 					
 					totalMove1 = 0f;
@@ -1619,12 +1619,12 @@ public class ThirPersonCharacter : MonoBehaviour {
 				horseToDestroyOnDestroy = lastRidingHorse;
 				SceneLoader.instance.keptHorse = null;
 				
-				var rh2 = FindObjectsOfType<RideableHorse>();
-				for(int i = 0;i<rh2.Length;i++){
-					if(rh2[i] != lastRidingHorse){
-						float len = (rh2[i].transform.position - lastRidingHorse.transform.position).magnitude;
+				var horses = FindObjectsOfType<RideableHorse>();
+				for(int i = 0;i<horses.Length;i++){
+					if(horses[i] != lastRidingHorse){
+						float len = (horses[i].transform.position - lastRidingHorse.transform.position).magnitude;
 						if(len < 50){
-							Destroy(rh2[i].gameObject);
+							Destroy(horses[i].gameObject);
 						}
 					}
 				}
@@ -1656,12 +1656,12 @@ public class ThirPersonCharacter : MonoBehaviour {
 			 
 			 if(SceneLoader.instance.recordedHorse){
 				 
-			 	var rh2 = FindObjectsOfType<RideableHorse>();
-				 for(int i = 0;i<rh2.Length;i++){
-					if(rh2[i] != SceneLoader.instance.recordedHorse){
-						float len = (rh2[i].transform.position - SceneLoader.instance.recordedHorse.transform.position).magnitude;
+			 	var horses = FindObjectsOfType<RideableHorse>();
+				 for(int i = 0;i<horses.Length;i++){
+					if(horses[i] != SceneLoader.instance.recordedHorse){
+						float len = (horses[i].transform.position - SceneLoader.instance.recordedHorse.transform.position).magnitude;
 						if(len < 50){
-							Destroy(rh2[i].gameObject);
+							Destroy(horses[i].gameObject);
 						}
 					}
 				}
@@ -1851,9 +1851,9 @@ public class ThirPersonCharacter : MonoBehaviour {
 				
 				//İsmarlayıcı bulunmadı. At varsa at...
 				if(TheGame.instance != null && TheGame.instance.horseRidingSkillLevel > 0){
-					var rideSkillUsers = FindObjectsOfType<RideableHorse>();
-					for(int i = 0;i<rideSkillUsers.Length;i++){
-						Vector3 diff1 = rh.point - rideSkillUsers[i].transform.position;
+					var horses = FindObjectsOfType<RideableHorse>();
+					for(int i = 0;i<horses.Length;i++){
+						Vector3 diff1 = rh.point - horses[i].transform.position;
 						diff1.y = 0;
 						float diff = diff1.magnitude;
 					
@@ -1861,7 +1861,7 @@ public class ThirPersonCharacter : MonoBehaviour {
 							ShowNotification(null,"ride_binek");
 							if(mapTargetPrefab){
 								var mp = Instantiate(mapTargetPrefab);
-								mp.transform.position = rideSkillUsers[i].transform.position;
+								mp.transform.position = horses[i].transform.position;
 								
 								var mr = mp.GetComponent<MeshRenderer>();
 								
@@ -1919,7 +1919,7 @@ public class ThirPersonCharacter : MonoBehaviour {
 				){
 					
 					
-					int hitACardLayer = LayerMask.GetMask("FingerTargetLayer")
+					int crosshairLayerMask = LayerMask.GetMask("FingerTargetLayer")
 					| LayerMask.GetMask("EnemyBodiesLayer")
 					| LayerMask.GetMask("BulletTargetLayer")
 					| LayerMask.GetMask("FloorLayer")
@@ -1927,7 +1927,7 @@ public class ThirPersonCharacter : MonoBehaviour {
 					
 					Ray crosshairRay = mainCamera.ScreenPointToRay(crosshairImage.transform.position);
 					RaycastHit floorHit = new RaycastHit();
-					if(Physics.Raycast(crosshairRay,out floorHit,camRayLength,hitACardLayer)){
+					if(Physics.Raycast(crosshairRay,out floorHit,camRayLength,crosshairLayerMask)){
 						if(meGunner){
 						
 							bool isACloseTarget = false;
@@ -2996,20 +2996,20 @@ public class ThirPersonCharacter : MonoBehaviour {
 			Debug.Log("I dont have EYES!");
 			return false;
 		}
-		Vector3 tempCheckPointERHT = htbl.transform.position; 
+		Vector3 tempCheckPoint = htbl.transform.position; 
 				
 		if(htbl.hitCenter){
-					tempCheckPointERHT = htbl.hitCenter.transform.position;
+					tempCheckPoint = htbl.hitCenter.transform.position;
 		}
 		
 		RaycastHit rh = new RaycastHit();
 		//egercenter den ya da uzerinden check
-				Vector3 dist = tempCheckPointERHT - eyeCenter.transform.position;
+				Vector3 dist = tempCheckPoint - eyeCenter.transform.position;
 
 				if(Physics.Raycast(eyeCenter.transform.position,dist,out rh,500f,LayerMask.GetMask("FloorLayer") | LayerMask.GetMask("WallsLayer") | LayerMask.GetMask("BulletTargetLayer"))){
-					Hittable  potimu = rh.collider.gameObject.GetComponent<Hittable>();
+					Hittable  hitHittable = rh.collider.gameObject.GetComponent<Hittable>();
 						
-						if(potimu == htbl){
+						if(hitHittable == htbl){
 							return true;
 						}
 						
@@ -3020,9 +3020,9 @@ public class ThirPersonCharacter : MonoBehaviour {
 					dist = htbl.upperVisiblePoint.transform.position - eyeCenter.transform.position;
 					if(Physics.Raycast(eyeCenter.transform.position,dist,out rh,500f,LayerMask.GetMask("FloorLayer") | LayerMask.GetMask("WallsLayer") | LayerMask.GetMask("EnemyBodiesLayer"))){
 					
-						Hittable potimu2 = rh.collider.gameObject.GetComponentInParent<Hittable>();
+						Hittable upperHitHittable = rh.collider.gameObject.GetComponentInParent<Hittable>();
 						
-						if(potimu2 == htbl){
+						if(upperHitHittable == htbl){
 							return true;
 						}
 					}
@@ -3065,9 +3065,9 @@ public class ThirPersonCharacter : MonoBehaviour {
 			Vector3 dist = tempCheckPoint - eyeCenter.transform.position;
 			if(Physics.Raycast(eyeCenter.transform.position,dist,out rh,knifeThrowRange*1.2f,LayerMask.GetMask("FloorLayer") | LayerMask.GetMask("WallsLayer") | LayerMask.GetMask("BulletTargetLayer"))){
 				
-				Hittable potimu = rh.collider.gameObject.GetComponent<Hittable>();
+				Hittable hitHittable = rh.collider.gameObject.GetComponent<Hittable>();
 						
-						if(potimu == knifeThrowTarget){
+						if(hitHittable == knifeThrowTarget){
 							isThatAHit = true;
 						}
 			}
