@@ -151,7 +151,7 @@ public class MultiplayerCharacter : MonoBehaviour {
     // Use this for initialization
     void Start () {
 
-        Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f * Time.timeScale;
+        Time.timeScale = 1f; Time.fixedDeltaTime = StartupManager.defaultFixedDeltaTime * Time.timeScale;
 
         nextSecondlyUpdateTime = Time.time + 1f;
 
@@ -364,44 +364,44 @@ public class MultiplayerCharacter : MonoBehaviour {
 
 
 
-        float movedForward = CrossPlatformInputManager.GetAxis("Horizontal");
-        float movedRight = CrossPlatformInputManager.GetAxis("Vertical");
+        float horizontalInput = CrossPlatformInputManager.GetAxis("Horizontal");
+        float verticalInput = CrossPlatformInputManager.GetAxis("Vertical");
 
         bool meMove = false;
-        bool canMoveUIWillBeSpammed = false;
+        bool isTouchingAJoystick = false;
 
         bool cameraMovedManually = false;
 
         if(Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor)
         {
-            if(movedForward == 0f && movedRight == 0f)
+            if(horizontalInput == 0f && verticalInput == 0f)
             {
                 if(Input.GetKey(KeyCode.W))
                 {
-                    movedRight = 0.99f;
+                    verticalInput = 0.99f;
                 }
                 if (Input.GetKey(KeyCode.S))
                 {
-                    movedRight = -0.99f;
+                    verticalInput = -0.99f;
                 }
                 if (Input.GetKey(KeyCode.A))
                 {
-                    movedForward = -0.99f;
+                    horizontalInput = -0.99f;
                 }
                 if (Input.GetKey(KeyCode.D))
                 {
-                    movedForward = 0.99f;
+                    horizontalInput = 0.99f;
                 }
                 if (Input.GetKey(KeyCode.LeftShift))
                 {
-                    movedForward *= 0.3f;
-                    movedRight *= 0.3f;
+                    horizontalInput *= 0.3f;
+                    verticalInput *= 0.3f;
                 }
             }
         }
 
 
-        if ((movedForward != 0f || movedRight != 0f) && isSpawned)
+        if ((horizontalInput != 0f || verticalInput != 0f) && isSpawned)
         {
                 if (meMover && meHittable && !meHittable.isDead && followerCam)
                 {
@@ -410,9 +410,9 @@ public class MultiplayerCharacter : MonoBehaviour {
                     camRelativeCharPos.y = transform.position.y;
 
                     Vector3 movementKeysVector = new Vector3();
-                    movementKeysVector.x = movedForward;
+                    movementKeysVector.x = horizontalInput;
                     movementKeysVector.y = 0;
-                    movementKeysVector.z = movedRight;
+                    movementKeysVector.z = verticalInput;
 
                     if (meMover)
                     {
@@ -431,11 +431,11 @@ public class MultiplayerCharacter : MonoBehaviour {
                         }
                     }
 
-                    float camtricks = 1f + movedRight / 2f;
+                    float camtricks = 1f + verticalInput / 2f;
 
                     camRelativeCharPos *= camtricks;
 
-                    Vector3 MoveVector = Quaternion.Euler(0, 22 * movedForward * (1f / camtricks), 0) * camRelativeCharPos;
+                    Vector3 MoveVector = Quaternion.Euler(0, 22 * horizontalInput * (1f / camtricks), 0) * camRelativeCharPos;
 
                     Vector3 targetMovPoint = followerCam.transform.position + MoveVector;
 
@@ -451,7 +451,7 @@ public class MultiplayerCharacter : MonoBehaviour {
 
                 if (Input.touchCount == 1)
                 {
-                    canMoveUIWillBeSpammed = true;
+                    isTouchingAJoystick = true;
                 }
         }
         else
@@ -606,7 +606,7 @@ public class MultiplayerCharacter : MonoBehaviour {
                         {
                             if (!joystick || !joystick.touch0MovesMe)
                             {
-                                if (!canMoveUIWillBeSpammed)
+                                if (!isTouchingAJoystick)
                                 {
                                     cameraMovedManually = true;
                                     followerCam.ScrollTheCamWithDiff(diff);
@@ -646,7 +646,7 @@ public class MultiplayerCharacter : MonoBehaviour {
                         {
                             if (!joystick || !joystick.touch1MovesMe)
                             {
-                                if (!canMoveUIWillBeSpammed)
+                                if (!isTouchingAJoystick)
                                 {
                                     cameraMovedManually = true;
                                     followerCam.ScrollTheCamWithDiff(diff);
@@ -761,7 +761,7 @@ public class MultiplayerCharacter : MonoBehaviour {
         if(meMove && TheGame.instance != null && !cameraMovedManually && TheGame.instance.cameraAutoRotate)
         {
             Vector3 diff = new Vector3();
-            diff.x = movedForward * Screen.width * 0.25f * Time.deltaTime;
+            diff.x = horizontalInput * Screen.width * 0.25f * Time.deltaTime;
             if (followerCam)
             {
                 followerCam.ScrollTheCamWithDiff(diff);
@@ -2859,11 +2859,11 @@ public class MultiplayerCharacter : MonoBehaviour {
                     kn.flyTime = timeToExpireAfter;
                     kn.targetHittable = knifeThrowTarget;
                 }
-                float gravityTheOthersBy = (timeToExpireAfter * -Physics.gravity.y)/2f;
+                float upwardSpeedNeeded = (timeToExpireAfter * -Physics.gravity.y)/2f;
                 Rigidbody rb = ob.GetComponent<Rigidbody>();
                 if(rb)
                 {
-                    rb.velocity = (differenceVector.normalized * knifeThrowVelocity) + new Vector3(0f,gravityTheOthersBy, 0f);
+                    rb.velocity = (differenceVector.normalized * knifeThrowVelocity) + new Vector3(0f,upwardSpeedNeeded, 0f);
                 }
 
             }
@@ -3250,7 +3250,7 @@ public class MultiplayerCharacter : MonoBehaviour {
             pauserMessagePanel.SetActive(false);
         }
 
-        Time.timeScale = 1f; Time.fixedDeltaTime = 0.02f * Time.timeScale;
+        Time.timeScale = 1f; Time.fixedDeltaTime = StartupManager.defaultFixedDeltaTime * Time.timeScale;
 
 
 
@@ -3438,10 +3438,10 @@ public class MultiplayerCharacter : MonoBehaviour {
 
 
         int shootableMask = LayerMask.GetMask("FloorLayer") | LayerMask.GetMask("WallsLayer") | LayerMask.GetMask("BulletTargetLayer");
-        bool isQualityLowEnough = false;
+        bool isQualityHighEnough = false;
         if (QualitySettings.GetQualityLevel() > 0)
         {
-            isQualityLowEnough = true;
+            isQualityHighEnough = true;
         }
 
         if (Physics.Raycast(startPos, direction, out shootHit, weaponRange * 5.5f, shootableMask))
@@ -3450,7 +3450,7 @@ public class MultiplayerCharacter : MonoBehaviour {
             GameObject theObjectHit = shootHit.collider.gameObject;
             int otherLayer = theObjectHit.layer;
 
-            if (isQualityLowEnough)
+            if (isQualityHighEnough)
             {
                 if (otherLayer == LayerMask.NameToLayer("WallsLayer") || otherLayer == LayerMask.NameToLayer("FloorLayer"))
                 {
@@ -3476,7 +3476,7 @@ public class MultiplayerCharacter : MonoBehaviour {
             float reducedGunDamage = (1f - reducedDamageMultiplier) * gunDamage;
             float reducedGunDamage2 = (1f - reducedDamageMultiplier2) * gunDamage;
 
-            if (isQualityLowEnough && meGunner && meGunner.gunBlow)
+            if (isQualityHighEnough && meGunner && meGunner.gunBlow)
             {
                 GameObject ngb = Instantiate(meGunner.gunBlow, startPos, Quaternion.LookRotation(direction));
                 Destroy(ngb, 1.5f);
@@ -3543,15 +3543,15 @@ public class MultiplayerCharacter : MonoBehaviour {
                         {
                             Vector3 pushPos = shootHit.point;
                             GameObject dp = Instantiate(deadPusher, pushPos, Quaternion.LookRotation(direction));
-                            float theFt = (3f * reducedGunDamage2)/ 200f;
-                            if(theFt > 1.5f)
+                            float pusherScale = (3f * reducedGunDamage2)/ 200f;
+                            if(pusherScale > 1.5f)
                             {
-                                theFt = 1.5f;
+                                pusherScale = 1.5f;
                             }
                             PusherSphere dpbl = dp.GetComponent<PusherSphere>();
                             if (dpbl)
                             {
-                                dpbl.targetScale = theFt;
+                                dpbl.targetScale = pusherScale;
                             }
                         }
 
@@ -3573,7 +3573,7 @@ public class MultiplayerCharacter : MonoBehaviour {
 
 
 
-            if (isQualityLowEnough && meGunner && meGunner.gunBlow)
+            if (isQualityHighEnough && meGunner && meGunner.gunBlow)
             {
                 GameObject ngb = Instantiate(meGunner.gunBlow, startPos, Quaternion.LookRotation(direction));
                 Destroy(ngb, 1.5f);
@@ -3637,10 +3637,10 @@ public class MultiplayerCharacter : MonoBehaviour {
 
 
         int shootableMask = LayerMask.GetMask("FloorLayer") | LayerMask.GetMask("WallsLayer") | LayerMask.GetMask("BulletTargetLayer");
-        bool isQualityLowEnough = false;
+        bool isQualityHighEnough = false;
         if(QualitySettings.GetQualityLevel() > 0)
         {
-            isQualityLowEnough = true;
+            isQualityHighEnough = true;
         }
 
         if (Physics.Raycast(startPos, direction, out shootHit, weaponRange * 5.5f, shootableMask))
@@ -3654,7 +3654,7 @@ public class MultiplayerCharacter : MonoBehaviour {
             {
 
 
-                if (isQualityLowEnough)
+                if (isQualityHighEnough)
                 {
 					if (bulletConcreteHitExplosion )
 					{
@@ -3673,7 +3673,7 @@ public class MultiplayerCharacter : MonoBehaviour {
 
 
 
-            if (isQualityLowEnough && meGunner && meGunner.gunBlow)
+            if (isQualityHighEnough && meGunner && meGunner.gunBlow)
             {
                 GameObject ngb = Instantiate(meGunner.gunBlow, startPos, Quaternion.LookRotation(direction));
                 Destroy(ngb, 1.5f);
@@ -3702,7 +3702,7 @@ public class MultiplayerCharacter : MonoBehaviour {
 
 
 
-            if (isQualityLowEnough && meGunner && meGunner.gunBlow)
+            if (isQualityHighEnough && meGunner && meGunner.gunBlow)
             {
                 GameObject ngb = Instantiate(meGunner.gunBlow, startPos, Quaternion.LookRotation(direction));
                 Destroy(ngb, 1.5f);
