@@ -407,43 +407,43 @@ public class TPSGameController : MonoBehaviour
         {
             if(TheGame.instance != null && TheGame.instance.lastCompletedMissionType != TheGame.MISSIONTYPE_HARAC)
             {
-                int appLoops = 0;
-                bool isAppHappening = false;
-                while(!isAppHappening && appLoops < 100)
+                int trials = 0;
+                bool isMissionPlaced = false;
+                while(!isMissionPlaced && trials < 100)
                 {
-                    appLoops++;
-                    int appIndex = Random.Range(0, thePlayer.civilians.Count);
-                    Civilian theHostage = thePlayer.civilians[appIndex];
-                    if(theHostage)
+                    trials++;
+                    int civilianIndex = Random.Range(0, thePlayer.civilians.Count);
+                    Civilian theCivilian = thePlayer.civilians[civilianIndex];
+                    if(theCivilian)
                     {
-                        if(theHostage.canHaveRandomMissions && theHostage.canHaveHaracMission)
+                        if(theCivilian.canHaveRandomMissions && theCivilian.canHaveHaracMission)
                         {
-                            if (theHostage.myAgent)
+                            if (theCivilian.myAgent)
                             {
                                 GameObject newHaracMissionStarter = Instantiate(haracMissionStarterPrefab);
-                                theHostage.neverDeactivate = true;
-                                newHaracMissionStarter.transform.position = theHostage.transform.position;
-                                newHaracMissionStarter.transform.parent = theHostage.transform;
+                                theCivilian.neverDeactivate = true;
+                                newHaracMissionStarter.transform.position = theCivilian.transform.position;
+                                newHaracMissionStarter.transform.parent = theCivilian.transform;
                                 MissionStarter mstarter = newHaracMissionStarter.GetComponent<MissionStarter>();
                                 if (mstarter)
                                 {
-                                    mstarter.attachedCivilian = theHostage;
+                                    mstarter.attachedCivilian = theCivilian;
                                 }
                             }
-                            theHostage.canHaveRandomMissions = false;
-                            theHostage.canHaveHaracMission = false;
-                            isAppHappening = true;
+                            theCivilian.canHaveRandomMissions = false;
+                            theCivilian.canHaveHaracMission = false;
+                            isMissionPlaced = true;
                         }
                     }
                 }
 
-                if(isAppHappening)
+                if(isMissionPlaced)
                 {
-                    Debug.Log("I put harac mission on trial: " + appLoops);
+                    Debug.Log("I put harac mission on trial: " + trials);
                 }
                 else
                 {
-                    Debug.Log("I CAN NOT put harac mission on trial: " + appLoops);
+                    Debug.Log("I CAN NOT put harac mission on trial: " + trials);
                 }
             }
         }
@@ -455,8 +455,8 @@ public class TPSGameController : MonoBehaviour
         {
             if(TheGame.instance != null && TheGame.instance.lastCompletedMissionType != TheGame.MISSIONTYPE_HOSTAGE)
             {
-                int appIndex = Random.Range(0, thePlayer.civilians.Count);
-                Civilian theHostage = thePlayer.civilians[appIndex];
+                int civilianIndex = Random.Range(0, thePlayer.civilians.Count);
+                Civilian theHostage = thePlayer.civilians[civilianIndex];
                 if(theHostage)
                 {
                     if(theHostage.canHaveRandomMissions)
@@ -569,7 +569,7 @@ public class TPSGameController : MonoBehaviour
             MissionStarter mainMissionStarter = null;
             MissionStarter hostageStarter = null;
             MissionStarter parkourStarter = null;
-            MissionStarter harabedStarter = null;
+            MissionStarter haracStarter = null;
             MissionStarter aidStarter = null;
             MissionStarter specialStarter = null;
             for (int i = 0; i < missionStarters.Length; i++)
@@ -583,7 +583,7 @@ public class TPSGameController : MonoBehaviour
                     }
                     else if(tmpMS.isHarac)
                     {
-                        harabedStarter = tmpMS;
+                        haracStarter = tmpMS;
                     }
                     else if (tmpMS.isGangFight)
                     {
@@ -636,11 +636,11 @@ public class TPSGameController : MonoBehaviour
                 }
                 if (TheGame.instance.previousCompletedMissionType != TheGame.MISSIONTYPE_HARAC)
                 {
-                    if (harabedStarter)
+                    if (haracStarter)
                     {
                         GameObject newGlow = Instantiate(missionGlow);
-                        newGlow.transform.position = harabedStarter.transform.position;
-                        newGlow.transform.parent = harabedStarter.transform;
+                        newGlow.transform.position = haracStarter.transform.position;
+                        newGlow.transform.parent = haracStarter.transform;
                     }
 
                 }
@@ -819,23 +819,23 @@ public class TPSGameController : MonoBehaviour
                             {
                                 tmpAgent.Warp(dropLoc);
                             }
-                            float kilmoScore = thePlayer.score;
+                            float playerScore = thePlayer.score;
                             Gunner tmpGunner = newEnemy.GetComponent<Gunner>();
                             if (tmpGunner)
                             {
                                 
-                                tmpGunner.gunDamage += kilmoScore * producedEnemyDamageIncrease;
+                                tmpGunner.gunDamage += playerScore * producedEnemyDamageIncrease;
                                 if(tmpGunner.gunDamage > producedEnemyMaxDamage)
                                 {
                                     tmpGunner.gunDamage = producedEnemyMaxDamage;
                                 }
 
-                                tmpGunner.gunRange += kilmoScore * producedEnemyRangeIncrease;
+                                tmpGunner.gunRange += playerScore * producedEnemyRangeIncrease;
                                 if(tmpGunner.gunRange > producedEnemyMaxRange)
                                 {
                                     tmpGunner.gunRange = producedEnemyMaxRange;
                                 }
-                                tmpGunner.missPerMeter -= kilmoScore * producedEnemyMissPMDecrease;
+                                tmpGunner.missPerMeter -= playerScore * producedEnemyMissPMDecrease;
                                 if(tmpGunner.missPerMeter < producedEnemyMinMissPM)
                                 {
                                     tmpGunner.missPerMeter = producedEnemyMinMissPM;
@@ -845,7 +845,7 @@ public class TPSGameController : MonoBehaviour
                             Hittable tmpHittable = newEnemy.GetComponent<Hittable>();
                             if(tmpHittable)
                             {
-                                tmpHittable.hitPoints += kilmoScore * producedEnemyHealthIncrease;
+                                tmpHittable.hitPoints += playerScore * producedEnemyHealthIncrease;
                                 if (tmpHittable.hitPoints > producedEnemyMaxHealth)
                                 {
                                     tmpHittable.hitPoints = producedEnemyMaxHealth;
@@ -855,7 +855,7 @@ public class TPSGameController : MonoBehaviour
                             Enemy tmpEnemy = newEnemy.GetComponent<Enemy>();
                             if(tmpEnemy)
                             {
-                                tmpEnemy.visualRange += kilmoScore * producedEnemyRangeIncrease;
+                                tmpEnemy.visualRange += playerScore * producedEnemyRangeIncrease;
                                 if (tmpEnemy.visualRange > producedEnemyMaxRange)
                                 {
                                     tmpEnemy.visualRange = producedEnemyMaxRange;
@@ -1378,11 +1378,11 @@ public class TPSGameController : MonoBehaviour
             if (fh)
             {
                 float distFromPlayer = (fh.transform.position - thePlayer.transform.position).magnitude;
-                bool isFhPassive = fh.gameObject.activeSelf;
+                bool wasFhActive = fh.gameObject.activeSelf;
                 if (distFromPlayer < freeHorseDistance)
                 {
                     fh.gameObject.SetActive(true);
-                    if(!isFhPassive && fh.myAgent)
+                    if(!wasFhActive && fh.myAgent)
                     {
                         fh.myAgent.SetDestination(fh.lastDestPoint);
                     }
@@ -1799,11 +1799,11 @@ public class TPSGameController : MonoBehaviour
 									Vector3 enemyPosUp = et.transform.position + Vector3.up * 1.7f;
 									Vector3 whatAudioPos = enemyPosUp;
 									Vector3 distBetweenToBeHeardFromPlayer = enemyPosUp - thePlayer.mainCamera.transform.position;
-									float mrmmag = distBetweenToBeHeardFromPlayer.magnitude;
-									if (mrmmag > 25f)
+									float heardDistance = distBetweenToBeHeardFromPlayer.magnitude;
+									if (heardDistance > 25f)
 									{
-										mrmmag = 25f;
-										distBetweenToBeHeardFromPlayer = distBetweenToBeHeardFromPlayer.normalized * mrmmag;
+										heardDistance = 25f;
+										distBetweenToBeHeardFromPlayer = distBetweenToBeHeardFromPlayer.normalized * heardDistance;
 										whatAudioPos = thePlayer.mainCamera.transform.position + distBetweenToBeHeardFromPlayer;
 									}
 									canSayWhatThe = false;
@@ -2152,9 +2152,9 @@ public class TPSGameController : MonoBehaviour
 
 					if (tmpEnemy && tmpEnemy.isActiveAndEnabled && !tmpEnemy.iHaveSeenThePlayerOnce && tmpEnemy.anim && !tmpEnemy.anim.GetBool("isMoving") && tmpEnemy.targetInMind == null)
 					{
-						Vector3 tpdpmh = thePlayer.transform.position - tmpEnemy.transform.position;
-						tpdpmh.y = 0f;
-						tmpEnemy.gameObject.transform.rotation = Quaternion.LookRotation(tpdpmh);
+						Vector3 toPlayer = thePlayer.transform.position - tmpEnemy.transform.position;
+						toPlayer.y = 0f;
+						tmpEnemy.gameObject.transform.rotation = Quaternion.LookRotation(toPlayer);
 						if (!tmpEnemy.isAlerted)
 						{
 							tmpEnemy.GetToAlertMode();
@@ -2320,11 +2320,11 @@ public class TPSGameController : MonoBehaviour
 			}
 			else if (cnstr.Equals("trnstd"))
 			{
-				Terrain tresim = FindObjectOfType<Terrain>();
-				if (tresim)
+				Terrain terrain = FindObjectOfType<Terrain>();
+				if (terrain)
 				{
 					Debug.Log("FOUND");
-					tresim.materialType = Terrain.MaterialType.BuiltInStandard;
+					terrain.materialType = Terrain.MaterialType.BuiltInStandard;
 				}
 				else
 				{
@@ -2333,18 +2333,18 @@ public class TPSGameController : MonoBehaviour
 			}
 			else if (cnstr.Equals("trndfs"))
 			{
-				Terrain tresim = FindObjectOfType<Terrain>();
-				if (tresim)
+				Terrain terrain = FindObjectOfType<Terrain>();
+				if (terrain)
 				{
-					tresim.materialType = Terrain.MaterialType.BuiltInLegacyDiffuse;
+					terrain.materialType = Terrain.MaterialType.BuiltInLegacyDiffuse;
 				}
 			}
 			else if (cnstr.Equals("trnspc"))
 			{
-				Terrain tresim = FindObjectOfType<Terrain>();
-				if (tresim)
+				Terrain terrain = FindObjectOfType<Terrain>();
+				if (terrain)
 				{
-					tresim.materialType = Terrain.MaterialType.BuiltInLegacySpecular;
+					terrain.materialType = Terrain.MaterialType.BuiltInLegacySpecular;
 				}
 			}
 			else if (cnstr.Equals("cmpltall"))
@@ -2742,17 +2742,17 @@ public class TPSGameController : MonoBehaviour
 			}
 			else if (cnstr.StartsWith("tmscl "))
 			{
-				float subint = float.Parse(cnstr.Substring(6));
-				targetedTimeScale = subint;
+				float subfloat = float.Parse(cnstr.Substring(6));
+				targetedTimeScale = subfloat;
 				mustReturnToNormalMotion = false;
 			}
 			else if (cnstr.StartsWith("gnrng "))
 			{
-				float subint = float.Parse(cnstr.Substring(6));
+				float subfloat = float.Parse(cnstr.Substring(6));
 				if (playerGunner)
 				{
-					playerGunner.gunRange = subint;
-					playerGunner.gunSoundRange = subint;
+					playerGunner.gunRange = subfloat;
+					playerGunner.gunSoundRange = subfloat;
 					UpdateDeactivationDistanceForGunRanges();
 				}
 			}
