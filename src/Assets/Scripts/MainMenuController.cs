@@ -562,7 +562,7 @@ public class MainMenuController : MonoBehaviour
 	public void StoryContinueButtonClicked()
 	{		
 		if (SceneLoader.instance) {
-			bool foundMin = false;
+			bool foundIncompleteChapter = false;
 			for (int i = 0; i < SceneLoader.instance.chapters.Length; i++) {
 				Chapter c = SceneLoader.instance.chapters [i];
 				if (c.isCompleted == false) {
@@ -570,12 +570,12 @@ public class MainMenuController : MonoBehaviour
 					GetToLoadingMode(); //okt15 loading wheel
 					SceneLoader.instance.lastEnteredChapter = i;
 					SceneLoader.instance.LoadScene (c.sceneFileName);
-					foundMin = true;
+					foundIncompleteChapter = true;
 					break;
 				}
 			}
 
-			if (foundMin == false) {//all chapters are completed.
+			if (foundIncompleteChapter == false) {//all chapters are completed.
 				GetToLoadingMode(); //okt15 loading wheel
 				SceneLoader.instance.lastEnteredChapter = SceneLoader.instance.chapters.Length - 1;
 				SceneLoader.instance.LoadScene(SceneLoader.instance.chapters [SceneLoader.instance.chapters.Length - 1].sceneFileName);
@@ -1181,7 +1181,7 @@ public class MainMenuController : MonoBehaviour
 	{
 		if (TheGame.instance != null) {
 			if(musicVolumeSlider) {
-				TheGame.instance.musicVolume = (float)(musicVolumeSlider.value)/(musicVolumeSlider.maxValue);
+				TheGame.instance.musicVolume = musicVolumeSlider.value / musicVolumeSlider.maxValue;
 			}
 
 			if (bgMusicSource) {
@@ -1397,8 +1397,8 @@ public class MainMenuController : MonoBehaviour
 				Debug.Log ("Selected: " + p.metadata.localizedTitle + " ; " + p.metadata.localizedDescription);
 
 				string title = string.Empty;
-				char [] closingBrace = new char [] { '(' };
-				string [] titlesplit = p.metadata.localizedTitle.Split (closingBrace); //real title only, without the package name part
+				char [] openingParenthesis = new char [] { '(' };
+				string [] titlesplit = p.metadata.localizedTitle.Split (openingParenthesis); //real title only, without the package name part
 				if (titlesplit.Length > 0) {
 					title = titlesplit [0];
 				} else {

@@ -37,7 +37,7 @@ public class Mover : MonoBehaviour
 
     public int lastSteppedLayer = -1;
 
-    public int movemode = 0;
+    public int movemode = MOVEMODE_NONE;
     public float speed = 5;
     float closeEnoughDistance = 0.1f;
     public float runningSoundRange = 15;
@@ -60,7 +60,7 @@ public class Mover : MonoBehaviour
     public AudioClip[] runFootStepClips;
     public AudioClip[] walkFootStepClips;
 
-    float actualtTiltDegree;
+    float actualTiltDegree;
     public float targetedTiltDegree;
 
 
@@ -267,26 +267,26 @@ public class Mover : MonoBehaviour
         }
 
 
-        float actualTtiltIncerasedDegree = tiltDegreeAcceleration; //just a split, lower it to reach to the targeted tilt fast
+        float actualTiltIncreasedDegree = tiltDegreeAcceleration; //just a split, lower it to reach to the targeted tilt fast
 
-        if (actualtTiltDegree < targetedTiltDegree)
+        if (actualTiltDegree < targetedTiltDegree)
         {
-            actualtTiltDegree += actualTtiltIncerasedDegree * Time.fixedDeltaTime * splitRate;
-            if (actualtTiltDegree > targetedTiltDegree)
+            actualTiltDegree += actualTiltIncreasedDegree * Time.fixedDeltaTime * splitRate;
+            if (actualTiltDegree > targetedTiltDegree)
             {
-                actualtTiltDegree = targetedTiltDegree;
+                actualTiltDegree = targetedTiltDegree;
             }
         }
-        if (actualtTiltDegree > targetedTiltDegree)
+        if (actualTiltDegree > targetedTiltDegree)
         {
-            actualtTiltDegree -= actualTtiltIncerasedDegree * Time.fixedDeltaTime * splitRate;
-            if (actualtTiltDegree < targetedTiltDegree)
+            actualTiltDegree -= actualTiltIncreasedDegree * Time.fixedDeltaTime * splitRate;
+            if (actualTiltDegree < targetedTiltDegree)
             {
-                actualtTiltDegree = targetedTiltDegree;
+                actualTiltDegree = targetedTiltDegree;
             }
         }
         Vector3 newRotation = myBody.transform.localEulerAngles;
-        newRotation.z = actualtTiltDegree;
+        newRotation.z = actualTiltDegree;
         myBody.transform.localEulerAngles = newRotation;
 
 
@@ -754,9 +754,9 @@ public class Mover : MonoBehaviour
                 myBody.velocity = workingVelocity;
             }
 
-            bool willStopOnGroundWork = isOnGround;
+            bool wasOnGround = isOnGround;
             isOnGround = IsOnGround(); //to determine gravity!
-            if (!willStopOnGroundWork && isOnGround)
+            if (!wasOnGround && isOnGround)
             {
                 isOnSprintMotion = false;
                 willResetVelociy = true; //yes reset your velocity!
@@ -1446,7 +1446,7 @@ public class Mover : MonoBehaviour
             {
                 TryClimbing();
             }
-            bool isSneakJumping = false;
+            bool hasMountedHorse = false;
 
             if (movemode == MOVEMODE_NONE)
             {
@@ -1472,7 +1472,7 @@ public class Mover : MonoBehaviour
                                         anim.SetBool("isJumping", false);
                                         isCrippled = false;
                                         anim.SetLayerWeight(1, 0.5f); // dipcikin gozukmesi icindir...
-                                        isSneakJumping = true;
+                                        hasMountedHorse = true;
                                     }
                                 }
                             }
@@ -1482,7 +1482,7 @@ public class Mover : MonoBehaviour
                 }
             }
 
-            if (!isSneakJumping)
+            if (!hasMountedHorse)
             {
                 //regular jump, yes!
                 if (anim)
@@ -1566,9 +1566,9 @@ public class Mover : MonoBehaviour
 
         Vector3 downVector = new Vector3(0, -1, 0);
 
-        float ropeLenght = 0.95f;
+        float rayLength = 0.95f;
         RaycastHit rch;
-        if (Physics.Raycast(centerOrigin, downVector, out rch, ropeLenght, LayerMask.GetMask("FloorLayer") | LayerMask.GetMask("WallsLayer")))
+        if (Physics.Raycast(centerOrigin, downVector, out rch, rayLength, LayerMask.GetMask("FloorLayer") | LayerMask.GetMask("WallsLayer")))
         {
             if (rch.collider.gameObject.layer == LayerMask.NameToLayer("FloorLayer"))
             {
@@ -1582,19 +1582,19 @@ public class Mover : MonoBehaviour
         }
 
 
-        if (Physics.Raycast(forwardOrigin, downVector, out rch, ropeLenght, LayerMask.GetMask("FloorLayer") | LayerMask.GetMask("WallsLayer")))
+        if (Physics.Raycast(forwardOrigin, downVector, out rch, rayLength, LayerMask.GetMask("FloorLayer") | LayerMask.GetMask("WallsLayer")))
         {
             return true;
         }
-        if (Physics.Raycast(backOrigin, downVector, out rch, ropeLenght, LayerMask.GetMask("FloorLayer") | LayerMask.GetMask("WallsLayer")))
+        if (Physics.Raycast(backOrigin, downVector, out rch, rayLength, LayerMask.GetMask("FloorLayer") | LayerMask.GetMask("WallsLayer")))
         {
             return true;
         }
-        if (Physics.Raycast(leftOrigin, downVector, out rch, ropeLenght, LayerMask.GetMask("FloorLayer") | LayerMask.GetMask("WallsLayer")))
+        if (Physics.Raycast(leftOrigin, downVector, out rch, rayLength, LayerMask.GetMask("FloorLayer") | LayerMask.GetMask("WallsLayer")))
         {
             return true;
         }
-        if (Physics.Raycast(rightOrigin, downVector, out rch, ropeLenght, LayerMask.GetMask("FloorLayer") | LayerMask.GetMask("WallsLayer")))
+        if (Physics.Raycast(rightOrigin, downVector, out rch, rayLength, LayerMask.GetMask("FloorLayer") | LayerMask.GetMask("WallsLayer")))
         {
             return true;
         }
@@ -1627,8 +1627,8 @@ public class Mover : MonoBehaviour
             Vector3 newVelo = myBody.velocity;
 
 
-            float velocityInterferedY = Mathf.Sqrt(heightWanted * 2 * (-Physics.gravity.y));
-            newVelo.y = velocityInterferedY;
+            float jumpVelocityY = Mathf.Sqrt(heightWanted * 2 * (-Physics.gravity.y));
+            newVelo.y = jumpVelocityY;
 
             myBody.velocity = newVelo;
             lastVelocity = newVelo; //to save from deceleration
