@@ -58,7 +58,7 @@ public class Ghost : MonoBehaviour {
 				}
 			}
 			if (g != null) {
-				GameObject newG = (GameObject)Instantiate (g, transform.position, transform.rotation);
+				GameObject newG = Instantiate (g, transform.position, transform.rotation);
 				if (rallyPoint != null) {
 					Enemy e = newG.GetComponent<Enemy> ();
 					if (e != null) {
@@ -101,7 +101,7 @@ public class Ghost : MonoBehaviour {
 					}
 				}
 			} else if (producedAllyPrefab != null) {
-				GameObject newG = (GameObject)Instantiate (producedAllyPrefab, transform.position, transform.rotation);
+				GameObject newG = Instantiate (producedAllyPrefab, transform.position, transform.rotation);
 				if (rallyPoint != null) {
 					Ally a = newG.GetComponent<Ally> ();
 					if (a != null) {

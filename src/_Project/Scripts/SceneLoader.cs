@@ -133,7 +133,7 @@ public class SceneLoader : MonoBehaviour {
 	public void LoadScene(string sceneFileName)
 	{
 		isOnMainMap = false;
-		Screen.sleepTimeout = -1; // NeverSleep
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 	
 		if(sceneFileName.Equals("Scenes/TutorialScene"))
 		{

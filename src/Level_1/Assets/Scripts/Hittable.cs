@@ -258,15 +258,15 @@ public class Hittable : MonoBehaviour {
 			Destroy(gunem);
 		} 
 
-		Enemy setem = GetComponent<Enemy>();
-		if(setem){
+		Enemy deadEnemy = GetComponent<Enemy>();
+		if(deadEnemy){
 
 			if(TPSGameController.instance){
-				TPSGameController.instance.enemies.Remove(setem);
+				TPSGameController.instance.enemies.Remove(deadEnemy);
 			}
 
-			setem.died = true;
-			setem.SeeMyDeadBody();
+			deadEnemy.died = true;
+			deadEnemy.SeeMyDeadBody();
 			if(EnemySoundsManager.instance){
 				int geberCount = EnemySoundsManager.instance.enemyGeberSounds.Length;
 				if(geberCount > 0){
@@ -297,7 +297,7 @@ public class Hittable : MonoBehaviour {
 							dropPoint = hitCenter.transform.position;
 						}
 						if(TPSGameController.instance.enemyDeathDropBox){
-							GameObject bulletContainer = Instantiate (TPSGameController.instance.enemyDeathDropBox, dropPoint, new Quaternion()) as GameObject;
+							GameObject bulletContainer = Instantiate (TPSGameController.instance.enemyDeathDropBox, dropPoint, new Quaternion());
 							Collectable meColl = bulletContainer.GetComponent<Collectable>();
 							if(meColl){
 								meColl.bulletCount = bulletCountInABox;
@@ -312,7 +312,7 @@ public class Hittable : MonoBehaviour {
 					if(randomHealthProb<TPSGameController.instance.enemyHealthBoxDropProb){
 						Vector3 dropPointHealth = transform.position+ new Vector3 (0.0f,1.8f,0.0f);
 						if(TPSGameController.instance.enemyDropHealthBoxPrefab){
-							GameObject healthContainer = Instantiate (TPSGameController.instance.enemyDropHealthBoxPrefab, dropPointHealth, new Quaternion()) as GameObject;
+							GameObject healthContainer = Instantiate (TPSGameController.instance.enemyDropHealthBoxPrefab, dropPointHealth, new Quaternion());
 							Collectable meHealthColl = healthContainer.GetComponent<Collectable>();
 							if(meHealthColl){
 								meHealthColl.bulletCount = 0;
@@ -388,7 +388,7 @@ public class Hittable : MonoBehaviour {
 					TPSGameController.instance.disposables.Add(disposeMe);
 				}
 			}
-			Destroy(setem, 5.0f);
+			Destroy(deadEnemy, 5.0f);
 		}else{
 			Ally meAlly = GetComponent<Ally>();
 			if(meAlly){
@@ -425,19 +425,19 @@ public class Hittable : MonoBehaviour {
 	}
 
 	public void HealthUpdated(){
-		float empiricHp = hitPoints/startingHitPoints;
+		float healthRatio = hitPoints/startingHitPoints;
 		if(healthBarImage){
 			RectTransform rectTr = healthBarImage.GetComponent<RectTransform>();
 			if(rectTr){
 				Vector3 healthLocalScale = rectTr.localScale;
-				healthLocalScale.x = (empiricHp);
+				healthLocalScale.x = (healthRatio);
 				if(healthLocalScale.x <0){
 					healthLocalScale.x = 0;
 				}
 				rectTr.localScale = healthLocalScale;
 			}else{
 				Vector3 healthLocalScale = healthBarImage.transform.localScale;
-				healthLocalScale.x = (empiricHp);
+				healthLocalScale.x = (healthRatio);
 				if(healthLocalScale.x <0){
 					healthLocalScale.x = 0;
 				}
@@ -446,11 +446,11 @@ public class Hittable : MonoBehaviour {
 
 			UnityEngine.UI.Image uiImage = healthBarImage.GetComponent<UnityEngine.UI.Image>();
 			if(uiImage){
-				uiImage.color = new Color (1.0f - empiricHp, empiricHp, 0);
+				uiImage.color = new Color (1.0f - healthRatio, healthRatio, 0);
 			}else{
 				SpriteRenderer spriteRend = healthBarImage.GetComponent<SpriteRenderer>();
 				if(spriteRend){
-					spriteRend.color = new Color (1.0f - empiricHp, empiricHp, 0);
+					spriteRend.color = new Color (1.0f - healthRatio, healthRatio, 0);
 				}
 			}
 		}

@@ -46,7 +46,7 @@ public class HaracSceneController : MonoBehaviour {
 
 			for(int i=0;i<TPSGameController.instance.enemies.Count;i++) {
 				
-				Enemy enemy = TPSGameController.instance.enemies[i] as Enemy;
+				Enemy enemy = TPSGameController.instance.enemies[i];
 
 				if( enemy && ! enemy.died) {
 					allDied = false;
@@ -64,7 +64,7 @@ public class HaracSceneController : MonoBehaviour {
 
 				for(int i=0;i<TPSGameController.instance.enemies.Count;i++) {
 
-					Enemy enemy = TPSGameController.instance.enemies[i] as Enemy;
+					Enemy enemy = TPSGameController.instance.enemies[i];
 
 					if( enemy && ! enemy.died) {
 						enemy.Surrender ();
@@ -78,7 +78,7 @@ public class HaracSceneController : MonoBehaviour {
 
 				for(int i=0;i<TPSGameController.instance.enemies.Count;i++) {
 
-					Enemy enemy = TPSGameController.instance.enemies[i] as Enemy;
+					Enemy enemy = TPSGameController.instance.enemies[i];
 
 					if( enemy && ! enemy.died && ! enemy.isSurrendered) {
 						enemy.Surrender ();
@@ -98,7 +98,7 @@ public class HaracSceneController : MonoBehaviour {
 		}
 		if(seconds % 2 == 1) {
 
-			int haracersIndex = (int)(seconds / 2);
+			int haracersIndex = seconds / 2;
 			if(haracers.Count > haracersIndex) {
 
 				Vector3 dest = haracCenter;
@@ -196,7 +196,7 @@ public class HaracSceneController : MonoBehaviour {
 						} else if(i == 8) {
 							pos = pos + new Vector3 (-1, 0, -1);
 						}
-						GameObject createdEnemy = (GameObject)Instantiate (TPSGameController.instance.producedEnemyPrefabs [i]);
+						GameObject createdEnemy = Instantiate (TPSGameController.instance.producedEnemyPrefabs [i]);
 						createdEnemy.transform.position = pos;
 
 						Enemy enemy = createdEnemy.GetComponent <Enemy>();
