@@ -39,16 +39,16 @@ public class TriggeredPauserMessage : MonoBehaviour
     {
         if (willShowAMessage)
         {
-            string sendr = messageTextKey;
+            string messageKey = messageTextKey;
             if (isDifferentMsgOnPc && StartupManager.isPC)
-                sendr = pcMessageTextKey;
+                messageKey = pcMessageTextKey;
             if (willPauseTheScreen)
             {
-                TPSGameController.thePlayer.ShowPauserMessage(imageSprite, sendr);
+                TPSGameController.thePlayer.ShowPauserMessage(imageSprite, messageKey);
             }
             else
             {
-                TPSGameController.thePlayer.ShowNotification(imageSprite, sendr);
+                TPSGameController.thePlayer.ShowNotification(imageSprite, messageKey);
             }
         }
         Triggerer[] targs = GetComponents<Triggerer>();

@@ -431,13 +431,13 @@ public class Gunner : MonoBehaviour {
 							UnityEngine.Random.Range (-maxMiss, maxMiss));
 						if (StartupManager.isNamazVar && meEnemy && TPSGameController.thePlayer) {
 							// Keep the shot at least 1 meter from the center of the player.
-							Vector3 vecTworards = TPSGameController.thePlayer.transform.position + Vector3.up * 1.5f;
+							Vector3 playerCenter = TPSGameController.thePlayer.transform.position + Vector3.up * 1.5f;
 							// If the shot passes too close to the player
-							Vector3 towardsEnemyPath = fireTargetAsVector - vecTworards;
+							Vector3 towardsEnemyPath = fireTargetAsVector - playerCenter;
 							float mag1 = towardsEnemyPath.magnitude;
 							if (mag1 < 1.0f) {
 								towardsEnemyPath /= mag1;
-								fireTargetAsVector = vecTworards + towardsEnemyPath;
+								fireTargetAsVector = playerCenter + towardsEnemyPath;
 							}
 						}
 					}

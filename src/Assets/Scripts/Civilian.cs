@@ -120,9 +120,9 @@ public class Civilian : MonoBehaviour
         }
 
         Vector3 runAwayVector = transform.position - fearSource;
-        float distance2 = runAwayVector.magnitude;
+        float distance = runAwayVector.magnitude;
         float fearDistance = 50;
-        float escapeDistance = fearDistance - distance2;
+        float escapeDistance = fearDistance - distance;
         if (escapeDistance > 0)
         {
             Vector3 escapePoint = transform.position + runAwayVector.normalized * escapeDistance;

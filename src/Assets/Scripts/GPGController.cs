@@ -275,24 +275,24 @@ public class GPGController : MonoBehaviour, GooglePlayGames.BasicApi.Multiplayer
 			{
 				string killerId = senderId;
 				string killedId = messageComponents[1];
-				float distance = float.Parse(messageComponents[2]);
-				distance /= 100;;
+				float damage = float.Parse(messageComponents[2]);
+				damage /= 100;;
 
 				if(theCharacter)
 				{
-					theCharacter.AvatarDipcikedSomeone(killerId, killedId, distance);
+					theCharacter.AvatarDipcikedSomeone(killerId, killedId, damage);
 				}
 			}
 		} else if (messageComponents.Length == 2) {
 			if(messageComponents[0].Equals("H"))
 			{
 				string avatarId = senderId;
-				float myHealth = float.Parse(messageComponents[1]);
-				myHealth /= 100;
+				float damage = float.Parse(messageComponents[1]);
+				damage /= 100;
 
 				if(theCharacter)
 				{
-					theCharacter.AvatarGotHurt(avatarId, myHealth);
+					theCharacter.AvatarGotHurt(avatarId, damage);
 				}
 			} 
 			else if(messageComponents[0].Equals("D"))
@@ -444,9 +444,7 @@ public class GPGController : MonoBehaviour, GooglePlayGames.BasicApi.Multiplayer
 			return;
 		}
 
-		bool isVideoAdShown = false;
-
-		if (!isVideoAdShown && Time.unscaledTime > nextSingleInterShowTime) {
+		if (Time.unscaledTime > nextSingleInterShowTime) {
 			StartCoroutine (ShowAdWhenReady ());
 		}
 	}

@@ -89,7 +89,7 @@ public class GangSceneController : MonoBehaviour
 	void CreateGangMark()
 	{
 		if (gangMarkPrefab) {
-			gangMark = UnityEngine.Object.Instantiate (gangMarkPrefab) as GameObject;
+			gangMark = UnityEngine.Object.Instantiate (gangMarkPrefab);
 		}
 	}
 
@@ -166,14 +166,14 @@ public class GangSceneController : MonoBehaviour
 				if (!surrenderedOnce) {
 					if (runnersPop > 3) {
 						//find currently alive amount
-						int deathCount = 0;
+						int aliveRunnersCount = 0;
 						for (int i = 0; i < runners.Count; i++) {
 							Enemy en = runners [i];
 							if (en && !en.died) {
-								deathCount++;
+								aliveRunnersCount++;
 							}
 						}
-						if (deathCount <= runnersPop / 2.5) {
+						if (aliveRunnersCount <= runnersPop / 2.5) {
 							surrenderedOnce = true;
 							for (int i = 0; i < runners.Count; i++) {
 								Enemy en = runners [i];

@@ -157,10 +157,10 @@ public class MissionMessageShower : MonoBehaviour {
 					if (!isFromMap) {
 						s = string.Empty;
 					}
-					bool canCity = false;
+					bool hasEnoughIntel = false;
 					if (TheGame.instance != null) {
 						if (TheGame.instance.intel >= missionStarter.requiredIntel) {
-							canCity = true;
+							hasEnoughIntel = true;
 						}
 					}
 					if (SceneLoader.instance != null) {
@@ -174,7 +174,7 @@ public class MissionMessageShower : MonoBehaviour {
 								}
 							}
 						}
-						if (canCity) {
+						if (hasEnoughIntel) {
 							if (!isFromMap) {
 								s = s + LocalizationManager.instance.GetLocalizedValue (nk) + ".";
 								s = s + "\n\n";

@@ -26,7 +26,7 @@ public class ParkourSceneController : MonoBehaviour
         if (parkoursSize > 0 && TheGame.instance != null && SceneLoader.instance)
         {
             currentParkourIndex = TheGame.instance.chapterParkoursDone[SceneLoader.instance.countingChapter] % parkoursSize;
-            int fastenerCount = TheGame.instance.chapterParkoursDone[SceneLoader.instance.countingChapter] / parkoursSize;
+            int tourCount = TheGame.instance.chapterParkoursDone[SceneLoader.instance.countingChapter] / parkoursSize;
 
             for (int i = 0; i < parkoursSize; i++)
             {
@@ -37,8 +37,8 @@ public class ParkourSceneController : MonoBehaviour
                     CountDowner cDowner = parkourObjectGroups[i].GetComponentInChildren<CountDowner>();
                     if (cDowner)
                     {
-                        cDowner.period -= fastenerCount * 5;
-                        Debug.Log("Decreased time to: " + cDowner.period + " (-" + fastenerCount * 5 + ")");
+                        cDowner.period -= tourCount * 5;
+                        Debug.Log("Decreased time to: " + cDowner.period + " (-" + tourCount * 5 + ")");
                     }
                 }
                 else

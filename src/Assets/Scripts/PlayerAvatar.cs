@@ -251,11 +251,11 @@ public class PlayerAvatar : MonoBehaviour
     {
         if (myBody)
         {
-            float jumpSpeed = 1f;
+            float jumpHeight = 1f;
 
             Vector3 vel = myBody.velocity;
 
-            float singleJumpSpeed = Mathf.Sqrt(jumpSpeed * 2 * -Physics.gravity.y);
+            float singleJumpSpeed = Mathf.Sqrt(jumpHeight * 2 * -Physics.gravity.y);
             vel.y = singleJumpSpeed;
 
             myBody.velocity = vel;

@@ -213,25 +213,25 @@ public class MultiGunner : MonoBehaviour
                     if (missPerMeter > 0 && !targetedObject)
                     {
                         float distToTarget = (targetFinalizedPoint - shootFromWhere).magnitude;
-                        float earthshakingMiss = missPerMeter * distToTarget;
+                        float maxMiss = missPerMeter * distToTarget;
                         if (anim.GetBool("isJumping"))
                         {
-                            earthshakingMiss *= 8;
+                            maxMiss *= 8;
                         }
                         else if (anim.GetBool("isMoving"))
                         {
-                            earthshakingMiss *= 4;
+                            maxMiss *= 4;
                         }
                         else if (anim.GetBool("isWalking"))
                         {
-                            earthshakingMiss *= 2;
+                            maxMiss *= 2;
                         }
                         if (meMover && !meMover.isOnGround)
                         {
-                            earthshakingMiss *= 2;
+                            maxMiss *= 2;
                         }
 
-                        targetFinalizedPoint += new Vector3(Random.Range(-earthshakingMiss, earthshakingMiss), Random.Range(-earthshakingMiss, earthshakingMiss), Random.Range(-earthshakingMiss, earthshakingMiss));
+                        targetFinalizedPoint += new Vector3(Random.Range(-maxMiss, maxMiss), Random.Range(-maxMiss, maxMiss), Random.Range(-maxMiss, maxMiss));
                     }
                     if (meMover)
                     {

@@ -536,8 +536,8 @@ public class Triggerer : MonoBehaviour
         //COMPLETE THE SCENE
         if (willCompleteTheScene && TPSGameController.thePlayer)
         {
-            Hittable meHit = TPSGameController.thePlayer.GetComponent<Hittable>();
-            if (meHit && !meHit.isDead)
+            Hittable playerHittable = TPSGameController.thePlayer.GetComponent<Hittable>();
+            if (playerHittable && !playerHittable.isDead)
             {
                 if (TPSGameController.thePlayer && !TPSGameController.thePlayer.isMissionFailed && willSayMissionCompleted)
                 {
